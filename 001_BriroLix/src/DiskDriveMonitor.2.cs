@@ -1,0 +1,6 @@
+namespace BriroLix
+{
+    public delegate void DiskDriveMonitorDeviceEventHandler(object sender, DiskDriveMonitorDeviceEventArgs e);
+
+    public delegate void DiskDriveMonitorEventHandler(object sender, DiskDriveMonitorEventArgs e);
+}
