@@ -73,6 +73,18 @@ namespace Win32.Kernel32
 }
 namespace Win32.Shell32
 {
+	public enum HChangeNotifyEventID
+	{
+		SHCNE_UPDATEDIR = 0x00001000,
+		SHCNE_UPDATEITEM = 0x00002000,
+	}
+	[Flags]
+	public enum HChangeNotifyFlags
+	{
+		SHCNF_PATHW = 0x0005,
+		SHCNF_FLUSH = 0x1000,
+	}
+
 	public static class Methods
 	{
 		[DllImport("shell32.dll")]
