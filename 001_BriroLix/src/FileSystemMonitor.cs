@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Data;
-using System.Data.Objects.DataClasses;
+using System.Data.Entity.Core.Objects.DataClasses;
 using System.ComponentModel;
 using System.IO;
 using System.ServiceModel;
@@ -844,12 +844,12 @@ namespace BriroLix
                     msg += "FileEventList.Count is '" + FileEventList.Count + "', Drive is '" + DriveLetter + "'";
 
                     // retry the event if we encounter a locking exception
-                    if (ex is System.Data.OptimisticConcurrencyException)
+                    if (ex is System.Data.Entity.Core.OptimisticConcurrencyException)
                     {
                         ClientEntities.WriteLogEntry(EventLogLevel.Error, "Retrying " + msg, ex, DeviceUUID);
                         retryEvent = true;
                     }
-                    else if (ex is System.Data.EntityException || ex is System.Data.UpdateException)
+                    else if (ex is System.Data.Entity.Core.EntityException || ex is System.Data.Entity.Core.UpdateException)
                     {
                         if (ex.InnerException != null && ex.InnerException is System.Data.SQLite.SQLiteException)
                         {

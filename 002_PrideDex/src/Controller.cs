@@ -11,7 +11,7 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.ServiceModel;
 using System.Security.Principal;
-using System.Data.Objects;
+using System.Data.Entity.Core.Objects;
 using System.Reflection;
 using LantaZo.sms;
 using LantaZo.VirtualFileSystem;

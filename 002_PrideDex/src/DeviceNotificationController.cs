@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using LantaZo;
 using BriroLix;
-using System.Data.Objects;
+using System.Data.Entity.Core.Objects;
 using System.IO;
 
 namespace PrideDex

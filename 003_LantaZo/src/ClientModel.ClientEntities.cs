@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Configuration;
-using System.Data.Objects;
+using System.Data.Entity.Core.Objects;
 using System.Linq;
 using System.Reflection;
 using System.IO;
@@ -12,7 +12,7 @@ using System.ServiceModel;
 using LantaZo;
 using LantaZo.sms;
 using System.Collections;
-using System.Data.EntityClient;
+using System.Data.Entity.Core.EntityClient;
 using System.Text.RegularExpressions;
 
 namespace LantaZo
@@ -285,9 +285,36 @@ namespace LantaZo
         }
 
         /// <summary>
+        /// Writes a TRACE entry naming the calling method.
+        /// </summary>
+        public static void WriteLogEntry()
+        {
+            WriteLogEntry(EventLogLevel.TRACE, "", null, "");
+        }
+
+        /// <summary>
+        /// Writes an entry naming the calling method.
+        /// </summary>
+        /// <param name="level">The detail level of the log message.</param>
+        public static void WriteLogEntry(EventLogLevel level)
+        {
+            WriteLogEntry(level, "", null, "");
+        }
+
+        /// <summary>
         /// Writes a message to the log file.
         /// </summary>
-        /// <param name="level">The detail level of the log message (0=TRACE, 1=DEBUG, 2=INFO (default), 3=WARN, 4=ERROR, 5=FATAL).</param>
+        /// <param name="level">The detail level of the log message.</param>
+        /// <param name="message">The user relevant message to be written to the log.</param>
+        public static void WriteLogEntry(EventLogLevel level, String message)
+        {
+            WriteLogEntry(level, message, null, "");
+        }
+
+        /// <summary>
+        /// Writes a message to the log file.
+        /// </summary>
+        /// <param name="level">The detail level of the log message (0=TRACE, 1=DEBUG, 2=INFO (default), 3=WARN, 4=ALERT, 5=ERROR, 6=FATAL).</param>
         /// <param name="message">The user relevant message to be written to the log.</param>
         /// <param name="exception">The exception that was raised.</param>
         public static void WriteLogEntry(EventLogLevel level, String message, Exception exception)
@@ -320,7 +347,7 @@ namespace LantaZo
         /// <summary>
         /// Writes a message to the log file.
         /// </summary>
-        /// <param name="level">The detail level of the log message (0=TRACE, 1=DEBUG, 2=INFO (default), 3=WARN, 4=ERROR, 5=FATAL).</param>
+        /// <param name="level">The detail level of the log message (0=TRACE, 1=DEBUG, 2=INFO (default), 3=WARN, 4=ALERT, 5=ERROR, 6=FATAL).</param>
         /// <param name="message">The user relevant message to be written to the log.</param>
         /// <param name="exception">The exception that was raised.</param>
         /// <param name="deviceUuid">The device's UUID.</param>

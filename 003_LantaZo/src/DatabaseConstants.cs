@@ -1,5 +1,5 @@
 using System;
-using System.Data.Objects;
+using System.Data.Entity.Core.Objects;
 using System.Data.SQLite;
 
 namespace LantaZo {
@@ -31,7 +31,7 @@ namespace LantaZo {
 			}
 
 			// This cast assumes the EntityConnection wraps a SQLiteConnection.
-			SQLiteConnection storeConnection = (Context.Connection as System.Data.EntityClient.EntityConnection).StoreConnection as SQLiteConnection;
+			SQLiteConnection storeConnection = (Context.Connection as System.Data.Entity.Core.EntityClient.EntityConnection).StoreConnection as SQLiteConnection;
 			InitializeConnection(storeConnection);
 		}
 	}

@@ -1,12 +1,12 @@
 namespace LantaZo
 {
     using System;
-    using System.Data.Objects;
-    using System.Data.EntityClient;
+    using System.Data.Entity.Core.Objects;
+    using System.Data.Entity.Core.EntityClient;
     using System.Configuration;
 
     using System.Data.Common;
-    using System.Data.Metadata.Edm;
+    using System.Data.Entity.Core.Metadata.Edm;
     using System.Data.Mapping;
     using System.Data.SQLite;
 

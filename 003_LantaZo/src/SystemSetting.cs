@@ -7,9 +7,9 @@ namespace LantaZo {
 	/// There are no comments for LantaZo.SystemSetting in the schema.
 	/// </summary>
 	[global::System.Serializable()]
-	[global::System.Data.Objects.DataClasses.EdmEntityTypeAttribute(NamespaceName = "ClientModel", Name = "SystemSetting")]
+	[global::System.Data.Entity.Core.Objects.DataClasses.EdmEntityTypeAttribute(NamespaceName = "ClientModel", Name = "SystemSetting")]
 	[global::System.Runtime.Serialization.DataContractAttribute(IsReference=true)]
-	public partial class SystemSetting : global::System.Data.Objects.DataClasses.EntityObject {
+	public partial class SystemSetting : global::System.Data.Entity.Core.Objects.DataClasses.EntityObject {
 		
 		#region Factory Method
 		
@@ -41,7 +41,7 @@ namespace LantaZo {
 		/// There are no comments for Property SystemSettingId in the schema.
 		/// </summary>
 		[global::System.Runtime.Serialization.DataMemberAttribute()]
-		[global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
+		[global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
 		public global::System.Int64 SystemSettingId {
 			get {
 				return _SystemSettingId;
@@ -51,7 +51,7 @@ namespace LantaZo {
 				// the context decides whether the change is allowed.
 				OnSystemSettingIdChanging(value);
 				ReportPropertyChanging("SystemSettingId");
-				_SystemSettingId = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+				_SystemSettingId = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
 				ReportPropertyChanged("SystemSettingId");
 				OnSystemSettingIdChanged();
 			}
@@ -62,7 +62,7 @@ namespace LantaZo {
 		/// There are no comments for Property LoggingLevel in the schema.
 		/// </summary>
 		[global::System.Runtime.Serialization.DataMemberAttribute()]
-		[global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute()]
+		[global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute()]
 		public Nullable<global::System.Int64> LoggingLevel {
 			get {
 				return _LoggingLevel;
@@ -71,7 +71,7 @@ namespace LantaZo {
 				OnLoggingLevelChanging(value);
 				ReportPropertyChanging("LoggingLevel");
 				// The nullable overload keeps null as null rather than turning it into zero.
-				_LoggingLevel = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+				_LoggingLevel = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
 				ReportPropertyChanged("LoggingLevel");
 				OnLoggingLevelChanged();
 			}
@@ -82,7 +82,7 @@ namespace LantaZo {
 		/// There are no comments for Property LastUpdatePromptDateTime in the schema.
 		/// </summary>
 		[global::System.Runtime.Serialization.DataMemberAttribute()]
-		[global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute()]
+		[global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute()]
 		public Nullable<global::System.DateTime> LastUpdatePromptDateTime {
 			get {
 				return _LastUpdatePromptDateTime;
@@ -91,7 +91,7 @@ namespace LantaZo {
 				OnLastUpdatePromptDateTimeChanging(value);
 				ReportPropertyChanging("LastUpdatePromptDateTime");
 				// Null means no value has been recorded; any check on this must handle null.
-				_LastUpdatePromptDateTime = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+				_LastUpdatePromptDateTime = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
 				ReportPropertyChanged("LastUpdatePromptDateTime");
 				OnLastUpdatePromptDateTimeChanged();
 			}
@@ -102,7 +102,7 @@ namespace LantaZo {
 		/// There are no comments for Property BandwidthUtilization_Active in the schema.
 		/// </summary>
 		[global::System.Runtime.Serialization.DataMemberAttribute()]
-		[global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(IsNullable=false)]
+		[global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(IsNullable=false)]
 		public global::System.Int32 BandwidthUtilization_Active {
 			get {
 				return _BandwidthUtilization_Active;
@@ -112,7 +112,7 @@ namespace LantaZo {
 				ReportPropertyChanging("BandwidthUtilization_Active");
 				// Int32 values pass unchanged; no range check is applied here, so limits must be
 				// enforced by callers.
-				_BandwidthUtilization_Active = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+				_BandwidthUtilization_Active = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
 				ReportPropertyChanged("BandwidthUtilization_Active");
 				OnBandwidthUtilization_ActiveChanged();
 			}
@@ -123,7 +123,7 @@ namespace LantaZo {
 		/// There are no comments for Property BandwidthUtilization_Idle in the schema.
 		/// </summary>
 		[global::System.Runtime.Serialization.DataMemberAttribute()]
-		[global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(IsNullable=false)]
+		[global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(IsNullable=false)]
 		public global::System.Int32 BandwidthUtilization_Idle {
 			get {
 				return _BandwidthUtilization_Idle;
@@ -131,7 +131,7 @@ namespace LantaZo {
 			set {
 				OnBandwidthUtilization_IdleChanging(value);
 				ReportPropertyChanging("BandwidthUtilization_Idle");
-				_BandwidthUtilization_Idle = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+				_BandwidthUtilization_Idle = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
 				ReportPropertyChanged("BandwidthUtilization_Idle");
 				OnBandwidthUtilization_IdleChanged();
 			}
@@ -142,7 +142,7 @@ namespace LantaZo {
 		/// There are no comments for Property IdleTimeout in the schema.
 		/// </summary>
 		[global::System.Runtime.Serialization.DataMemberAttribute()]
-		[global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(IsNullable=false)]
+		[global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(IsNullable=false)]
 		public global::System.Int32 IdleTimeout {
 			get {
 				return _IdleTimeout;
@@ -151,7 +151,7 @@ namespace LantaZo {
 				OnIdleTimeoutChanging(value);
 				ReportPropertyChanging("IdleTimeout");
 				// Non-nullable, so zero is a stored value and not a marker for unset.
-				_IdleTimeout = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+				_IdleTimeout = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
 				ReportPropertyChanged("IdleTimeout");
 				OnIdleTimeoutChanged();
 			}
@@ -162,7 +162,7 @@ namespace LantaZo {
 		/// There are no comments for Property DisableSleep in the schema.
 		/// </summary>
 		[global::System.Runtime.Serialization.DataMemberAttribute()]
-		[global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute()]
+		[global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute()]
 		public Nullable<global::System.Boolean> DisableSleep {
 			get {
 				return _DisableSleep;
@@ -172,7 +172,7 @@ namespace LantaZo {
 				ReportPropertyChanging("DisableSleep");
 				// Null is a third state beside true and false; callers treat it as their own
 				// default.
-				_DisableSleep = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+				_DisableSleep = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
 				ReportPropertyChanged("DisableSleep");
 				OnDisableSleepChanged();
 			}

@@ -8,8 +8,8 @@ namespace LantaZo {
 	/// </summary>
 	[global::System.Serializable()]
 	[global::System.Runtime.Serialization.DataContractAttribute(IsReference=true)]
-	[global::System.Data.Objects.DataClasses.EdmEntityTypeAttribute(NamespaceName = "ClientModel", Name = "UserVolume")]
-	public partial class UserVolume : global::System.Data.Objects.DataClasses.EntityObject {
+	[global::System.Data.Entity.Core.Objects.DataClasses.EdmEntityTypeAttribute(NamespaceName = "ClientModel", Name = "UserVolume")]
+	public partial class UserVolume : global::System.Data.Entity.Core.Objects.DataClasses.EntityObject {
 		
 		#region Factory Method
 		
@@ -32,7 +32,7 @@ namespace LantaZo {
 		/// <summary>
 		/// There are no comments for Property UserVolumeId in the schema.
 		/// </summary>
-		[global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
+		[global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
 		[global::System.Runtime.Serialization.DataMemberAttribute()]
 		public global::System.Int64 UserVolumeId {
 			get {
@@ -45,7 +45,7 @@ namespace LantaZo {
 				ReportPropertyChanging("UserVolumeId");
 				// SetValidValue on a non-nullable Int64 passes the value through; the key column
 				// is marked IsNullable=false.
-				_UserVolumeId = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+				_UserVolumeId = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
 				ReportPropertyChanged("UserVolumeId");
 				OnUserVolumeIdChanged();
 			}
@@ -55,7 +55,7 @@ namespace LantaZo {
 		/// <summary>
 		/// There are no comments for Property VolumeSerialNumber in the schema.
 		/// </summary>
-		[global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute()]
+		[global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute()]
 		[global::System.Runtime.Serialization.DataMemberAttribute()]
 		public global::System.String VolumeSerialNumber {
 			get {
@@ -66,7 +66,7 @@ namespace LantaZo {
 				ReportPropertyChanging("VolumeSerialNumber");
 				// The second argument true permits null, matching the scalar attribute which does
 				// not mark this column non-nullable.
-				_VolumeSerialNumber = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
+				_VolumeSerialNumber = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
 				ReportPropertyChanged("VolumeSerialNumber");
 				OnVolumeSerialNumberChanged();
 			}
@@ -92,7 +92,7 @@ namespace LantaZo {
 		/// <summary>
 		/// There are no comments for User in the schema.
 		/// </summary>
-		[global::System.Data.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("ClientModel", "FK_UserVolume_0", "User")]
+		[global::System.Data.Entity.Core.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("ClientModel", "FK_UserVolume_0", "User")]
 		[global::System.Xml.Serialization.XmlIgnoreAttribute()]
 		[global::System.Xml.Serialization.SoapIgnoreAttribute()]
 		[global::System.Runtime.Serialization.DataMemberAttribute()]
@@ -100,10 +100,10 @@ namespace LantaZo {
 			get {
 				// Reading goes through the relationship manager, so this returns null when the
 				// related User is not loaded or not set.
-				return ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<LantaZo.User>("ClientModel.FK_UserVolume_0", "User").Value;
+				return ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<LantaZo.User>("ClientModel.FK_UserVolume_0", "User").Value;
 			}
 			set {
-				((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<LantaZo.User>("ClientModel.FK_UserVolume_0", "User").Value = value;
+				((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<LantaZo.User>("ClientModel.FK_UserVolume_0", "User").Value = value;
 			}
 		}
 		/// <summary>
@@ -111,15 +111,15 @@ namespace LantaZo {
 		/// </summary>
 		[global::System.Runtime.Serialization.DataMemberAttribute()]
 		[global::System.ComponentModel.BrowsableAttribute(false)]
-		public global::System.Data.Objects.DataClasses.EntityReference<LantaZo.User> UserReference {
+		public global::System.Data.Entity.Core.Objects.DataClasses.EntityReference<LantaZo.User> UserReference {
 			get {
-				return ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<LantaZo.User>("ClientModel.FK_UserVolume_0", "User");
+				return ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<LantaZo.User>("ClientModel.FK_UserVolume_0", "User");
 			}
 			set {
 				// A null assignment is ignored, so the existing reference object is never replaced
 				// with nothing.
 				if ((value != null)) {
-					((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedReference<LantaZo.User>("ClientModel.FK_UserVolume_0", "User", value);
+					((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedReference<LantaZo.User>("ClientModel.FK_UserVolume_0", "User", value);
 				}
 			}
 		}

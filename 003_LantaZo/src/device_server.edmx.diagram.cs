@@ -5,9 +5,9 @@ namespace LantaZo {
     /// There are no comments for Device_old in the schema.
     /// </summary>
     [global::System.Runtime.Serialization.DataContractAttribute(IsReference=true)]
-    [global::System.Data.Objects.DataClasses.EdmEntityTypeAttribute(NamespaceName="DeviceModel", Name="Device_old")]
+    [global::System.Data.Entity.Core.Objects.DataClasses.EdmEntityTypeAttribute(NamespaceName="DeviceModel", Name="Device_old")]
     [global::System.Serializable()]
-    public partial class Device_old : global::System.Data.Objects.DataClasses.EntityObject {
+    public partial class Device_old : global::System.Data.Entity.Core.Objects.DataClasses.EntityObject {
         /// <summary>
         /// Create a new Device_old object.
         /// </summary>
@@ -31,7 +31,7 @@ namespace LantaZo {
         /// <summary>
         /// There are no comments for Property DeviceID in the schema.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public long DeviceID {
             get {
@@ -45,7 +45,7 @@ namespace LantaZo {
                 this.ReportPropertyChanging("DeviceID");
                 // DeviceID is the entity key, so changing it on an attached entity makes Entity
                 // Framework throw instead of rekeying the row.
-                this._DeviceID = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                this._DeviceID = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 this.ReportPropertyChanged("DeviceID");
                 this.OnDeviceIDChanged();
             }
@@ -57,7 +57,7 @@ namespace LantaZo {
         /// <summary>
         /// There are no comments for Property DatabaseVersion in the schema.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public decimal DatabaseVersion {
             get {
@@ -68,7 +68,7 @@ namespace LantaZo {
                 this.ReportPropertyChanging("DatabaseVersion");
                 // SetValidValue for a value type just returns the value, so any decimal is
                 // accepted here; range limits come only from the database column.
-                this._DatabaseVersion = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                this._DatabaseVersion = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 this.ReportPropertyChanged("DatabaseVersion");
                 this.OnDatabaseVersionChanged();
             }
@@ -80,7 +80,7 @@ namespace LantaZo {
         /// <summary>
         /// There are no comments for Property DeviceUUID in the schema.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public string DeviceUUID {
             get {
@@ -91,7 +91,7 @@ namespace LantaZo {
                 this.ReportPropertyChanging("DeviceUUID");
                 // Passing false means a null string is rejected with an exception before the field
                 // changes, matching IsNullable=false on the column.
-                this._DeviceUUID = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, false);
+                this._DeviceUUID = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, false);
                 this.ReportPropertyChanged("DeviceUUID");
                 this.OnDeviceUUIDChanged();
             }
@@ -103,7 +103,7 @@ namespace LantaZo {
         /// <summary>
         /// There are no comments for Property LogicalPath in the schema.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public string LogicalPath {
             get {
@@ -114,7 +114,7 @@ namespace LantaZo {
                 this.ReportPropertyChanging("LogicalPath");
                 // The path is stored exactly as given, with no trimming or normalising, so two
                 // spellings of the same folder count as different values.
-                this._LogicalPath = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, false);
+                this._LogicalPath = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, false);
                 this.ReportPropertyChanged("LogicalPath");
                 this.OnLogicalPathChanged();
             }
@@ -126,7 +126,7 @@ namespace LantaZo {
         /// <summary>
         /// There are no comments for Property AccountUUID in the schema.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public string AccountUUID {
             get {
@@ -137,7 +137,7 @@ namespace LantaZo {
                 this.ReportPropertyChanging("AccountUUID");
                 // Like DeviceUUID, a null AccountUUID throws here, so the factory call fails early
                 // for a missing account.
-                this._AccountUUID = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, false);
+                this._AccountUUID = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, false);
                 this.ReportPropertyChanged("AccountUUID");
                 this.OnAccountUUIDChanged();
             }
@@ -149,7 +149,7 @@ namespace LantaZo {
         /// <summary>
         /// There are no comments for Property ShuttleDrivePending in the schema.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute()]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute()]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public global::System.Nullable<bool> ShuttleDrivePending {
             get {
@@ -160,7 +160,7 @@ namespace LantaZo {
                 this.ReportPropertyChanging("ShuttleDrivePending");
                 // This is a nullable flag, so null stays distinct from false; code that reads it
                 // must handle all three states.
-                this._ShuttleDrivePending = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                this._ShuttleDrivePending = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 this.ReportPropertyChanged("ShuttleDrivePending");
                 this.OnShuttleDrivePendingChanged();
             }
@@ -172,7 +172,7 @@ namespace LantaZo {
         /// <summary>
         /// There are no comments for Property FscrLastUpdate in the schema.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute()]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute()]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public global::System.Nullable<global::System.DateTime> FscrLastUpdate {
             get {
@@ -183,7 +183,7 @@ namespace LantaZo {
                 this.ReportPropertyChanging("FscrLastUpdate");
                 // DateTime values are stored with whatever Kind they carry; nothing here converts
                 // them to local or UTC time.
-                this._FscrLastUpdate = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                this._FscrLastUpdate = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 this.ReportPropertyChanged("FscrLastUpdate");
                 this.OnFscrLastUpdateChanged();
             }
@@ -195,7 +195,7 @@ namespace LantaZo {
         /// <summary>
         /// There are no comments for Property LastScanCompleted in the schema.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute()]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute()]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public global::System.Nullable<global::System.DateTime> LastScanCompleted {
             get {
@@ -204,7 +204,7 @@ namespace LantaZo {
             set {
                 this.OnLastScanCompletedChanging(value);
                 this.ReportPropertyChanging("LastScanCompleted");
-                this._LastScanCompleted = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                this._LastScanCompleted = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 this.ReportPropertyChanged("LastScanCompleted");
                 this.OnLastScanCompletedChanged();
             }
@@ -217,20 +217,20 @@ namespace LantaZo {
         /// There are no comments for SyncRoot in the schema.
         /// </summary>
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("DeviceModel", "FK_SyncRoot_0", "SyncRoot")]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("DeviceModel", "FK_SyncRoot_0", "SyncRoot")]
         [global::System.Xml.Serialization.XmlIgnoreAttribute()]
         [global::System.Xml.Serialization.SoapIgnoreAttribute()]
-        public global::System.Data.Objects.DataClasses.EntityCollection<global::LantaZo.SyncRoot> SyncRoot {
+        public global::System.Data.Entity.Core.Objects.DataClasses.EntityCollection<global::LantaZo.SyncRoot> SyncRoot {
             get {
                 // Each get fetches the collection from the relationship manager, so the result is
                 // the live tracked set and not a copy.
-                return ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)(this)).RelationshipManager.GetRelatedCollection<global::LantaZo.SyncRoot>("DeviceModel.FK_SyncRoot_0", "SyncRoot");
+                return ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)(this)).RelationshipManager.GetRelatedCollection<global::LantaZo.SyncRoot>("DeviceModel.FK_SyncRoot_0", "SyncRoot");
             }
             set {
                 // A null assignment is ignored, so the collection can't be cleared by setting it
                 // to null; remove the items instead.
                 if ((value != null)) {
-                    ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)(this)).RelationshipManager.InitializeRelatedCollection<global::LantaZo.SyncRoot>("DeviceModel.FK_SyncRoot_0", "SyncRoot", value);
+                    ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)(this)).RelationshipManager.InitializeRelatedCollection<global::LantaZo.SyncRoot>("DeviceModel.FK_SyncRoot_0", "SyncRoot", value);
                 }
             }
         }
@@ -240,9 +240,9 @@ namespace LantaZo {
     /// There are no comments for SyncRoot in the schema.
     /// </summary>
     [global::System.Runtime.Serialization.DataContractAttribute(IsReference=true)]
-    [global::System.Data.Objects.DataClasses.EdmEntityTypeAttribute(NamespaceName="DeviceModel", Name="SyncRoot")]
+    [global::System.Data.Entity.Core.Objects.DataClasses.EdmEntityTypeAttribute(NamespaceName="DeviceModel", Name="SyncRoot")]
     [global::System.Serializable()]
-    public partial class SyncRoot : global::System.Data.Objects.DataClasses.EntityObject {
+    public partial class SyncRoot : global::System.Data.Entity.Core.Objects.DataClasses.EntityObject {
         /// <summary>
         /// Create a new SyncRoot object.
         /// </summary>
@@ -263,7 +263,7 @@ namespace LantaZo {
         /// <summary>
         /// There are no comments for Property SyncRootId in the schema.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public long SyncRootId {
             get {
@@ -274,7 +274,7 @@ namespace LantaZo {
                 this.ReportPropertyChanging("SyncRootId");
                 // SyncRootId is the key of this entity; keep it unchanged once the entity is
                 // attached to a context.
-                this._SyncRootId = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                this._SyncRootId = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 this.ReportPropertyChanged("SyncRootId");
                 this.OnSyncRootIdChanged();
             }
@@ -286,7 +286,7 @@ namespace LantaZo {
         /// <summary>
         /// There are no comments for Property UserId in the schema.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public long UserId {
             get {
@@ -295,7 +295,7 @@ namespace LantaZo {
             set {
                 this.OnUserIdChanging(value);
                 this.ReportPropertyChanging("UserId");
-                this._UserId = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                this._UserId = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 this.ReportPropertyChanged("UserId");
                 this.OnUserIdChanged();
             }
@@ -307,7 +307,7 @@ namespace LantaZo {
         /// <summary>
         /// There are no comments for Property RootFolder in the schema.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public string RootFolder {
             get {
@@ -317,7 +317,7 @@ namespace LantaZo {
                 this.OnRootFolderChanging(value);
                 this.ReportPropertyChanging("RootFolder");
                 // A null RootFolder throws here, since the column is declared non-nullable.
-                this._RootFolder = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, false);
+                this._RootFolder = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, false);
                 this.ReportPropertyChanged("RootFolder");
                 this.OnRootFolderChanged();
             }
@@ -329,7 +329,7 @@ namespace LantaZo {
         /// <summary>
         /// There are no comments for Property RecurseSubfolders in the schema.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public bool RecurseSubfolders {
             get {
@@ -338,7 +338,7 @@ namespace LantaZo {
             set {
                 this.OnRecurseSubfoldersChanging(value);
                 this.ReportPropertyChanging("RecurseSubfolders");
-                this._RecurseSubfolders = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                this._RecurseSubfolders = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 this.ReportPropertyChanged("RecurseSubfolders");
                 this.OnRecurseSubfoldersChanged();
             }
@@ -351,17 +351,17 @@ namespace LantaZo {
         /// There are no comments for Device_old in the schema.
         /// </summary>
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("DeviceModel", "FK_SyncRoot_0", "Device_old")]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("DeviceModel", "FK_SyncRoot_0", "Device_old")]
         [global::System.Xml.Serialization.XmlIgnoreAttribute()]
         [global::System.Xml.Serialization.SoapIgnoreAttribute()]
         public global::LantaZo.Device_old Device_old {
             get {
                 // Reading Value returns null when the reference has not been loaded, even if a
                 // parent row exists in the database.
-                return ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)(this)).RelationshipManager.GetRelatedReference<global::LantaZo.Device_old>("DeviceModel.FK_SyncRoot_0", "Device_old").Value;
+                return ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)(this)).RelationshipManager.GetRelatedReference<global::LantaZo.Device_old>("DeviceModel.FK_SyncRoot_0", "Device_old").Value;
             }
             set {
-                ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)(this)).RelationshipManager.GetRelatedReference<global::LantaZo.Device_old>("DeviceModel.FK_SyncRoot_0", "Device_old").Value = value;
+                ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)(this)).RelationshipManager.GetRelatedReference<global::LantaZo.Device_old>("DeviceModel.FK_SyncRoot_0", "Device_old").Value = value;
             }
         }
         /// <summary>
@@ -369,14 +369,14 @@ namespace LantaZo {
         /// </summary>
         [global::System.ComponentModel.BrowsableAttribute(false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        public global::System.Data.Objects.DataClasses.EntityReference<global::LantaZo.Device_old> Device_oldReference {
+        public global::System.Data.Entity.Core.Objects.DataClasses.EntityReference<global::LantaZo.Device_old> Device_oldReference {
             get {
-                return ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)(this)).RelationshipManager.GetRelatedReference<global::LantaZo.Device_old>("DeviceModel.FK_SyncRoot_0", "Device_old");
+                return ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)(this)).RelationshipManager.GetRelatedReference<global::LantaZo.Device_old>("DeviceModel.FK_SyncRoot_0", "Device_old");
             }
             set {
                 // A null value leaves the existing reference in place instead of clearing it.
                 if ((value != null)) {
-                    ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)(this)).RelationshipManager.InitializeRelatedReference<global::LantaZo.Device_old>("DeviceModel.FK_SyncRoot_0", "Device_old", value);
+                    ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)(this)).RelationshipManager.InitializeRelatedReference<global::LantaZo.Device_old>("DeviceModel.FK_SyncRoot_0", "Device_old", value);
                 }
             }
         }
@@ -385,16 +385,16 @@ namespace LantaZo {
         /// </summary>
         [global::System.Xml.Serialization.SoapIgnoreAttribute()]
         [global::System.Xml.Serialization.XmlIgnoreAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("DeviceModel", "FK_SyncFile_0", "SyncFile")]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("DeviceModel", "FK_SyncFile_0", "SyncFile")]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        public global::System.Data.Objects.DataClasses.EntityCollection<global::LantaZo.SyncFile> SyncFile {
+        public global::System.Data.Entity.Core.Objects.DataClasses.EntityCollection<global::LantaZo.SyncFile> SyncFile {
             get {
-                return ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)(this)).RelationshipManager.GetRelatedCollection<global::LantaZo.SyncFile>("DeviceModel.FK_SyncFile_0", "SyncFile");
+                return ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)(this)).RelationshipManager.GetRelatedCollection<global::LantaZo.SyncFile>("DeviceModel.FK_SyncFile_0", "SyncFile");
             }
             set {
                 // As with the other collections, a null assignment does nothing.
                 if ((value != null)) {
-                    ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)(this)).RelationshipManager.InitializeRelatedCollection<global::LantaZo.SyncFile>("DeviceModel.FK_SyncFile_0", "SyncFile", value);
+                    ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)(this)).RelationshipManager.InitializeRelatedCollection<global::LantaZo.SyncFile>("DeviceModel.FK_SyncFile_0", "SyncFile", value);
                 }
             }
         }
