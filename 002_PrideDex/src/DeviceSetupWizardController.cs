@@ -990,9 +990,6 @@ namespace PrideDex
 
         private void FinalizeBackupRulesChanges()
         {
-            if (AutoLoginOnFinish)
-                Controller.AutoLogin("PORTAL");
-
             if (InitialSetup)
             {
                 SetupComplete();
@@ -1004,6 +1001,9 @@ namespace PrideDex
             {
                 ShowDeviceList(true);
             }
+
+            if (AutoLoginOnFinish)
+                Controller.AutoLogin("PORTAL");
         }
 
         /// <summary>

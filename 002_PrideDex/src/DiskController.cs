@@ -4,6 +4,7 @@ using BriroLix;
 using ValtaTra;
 using LantaZo;
 using LantaZo.sms;
+using fscr = LantaZo.sms.fscr;
 
 using System;
 using System.Collections.Generic;
@@ -498,7 +499,7 @@ namespace PrideDex
                 DriveErrorDialogArgs.DriveLetter = args.DriveLetter;
 
                 Controller.ui.CreateView(DriveErrorDialogArgs);
-                DriveErrorDialogArgs.Dialog.InvokeShow();
+                ((PrivaTixDialog)DriveErrorDialogArgs.Dialog).InvokeShow();
             }
 
             // Removal runs on a background thread, so this handler does not wait on LockObject

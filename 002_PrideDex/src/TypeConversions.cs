@@ -2,9 +2,9 @@ using System;
 
 namespace PrideDex
 {
-    class TypeConversions
+    static class TypeConversions
     {
-        internal static ValtaTra.PrivaTixDeviceType ConvertDalToUi(LantaZo.sms.deviceType deviceType)
+        internal static ValtaTra.PrivaTixDeviceType ConvertDalToUi(this LantaZo.sms.deviceType deviceType)
         {
             LantaZo.ClientEntities.WriteLogEntry(LantaZo.EventLogLevel.Debug, "", null);
             switch (deviceType)
