@@ -5,6 +5,7 @@ namespace LantaZo
         /// <summary>
         /// Values are listed in the order given by the trailing note.
         /// </summary>
-        FADEIN, BLINK, NORMAL  // Fade in, Blink, none
+        FADEIN, BLINK, NORMAL,  // Fade in, Blink, none
+        fadeIn = FADEIN, blink = BLINK, none = NORMAL
     }
 }

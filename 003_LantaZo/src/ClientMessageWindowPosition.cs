@@ -5,6 +5,7 @@ namespace LantaZo
         /// <summary>
         /// Values are listed in the order given by the trailing note.
         /// </summary>
-        CENTER, MAXIMIZE, TRAY, NORMAL  // Center, Max, Tray, Normal
+        CENTER, MAXIMIZE, TRAY, NORMAL,  // Center, Max, Tray, Normal
+        center = CENTER, maximized = MAXIMIZE, windowTray = TRAY, absolute = NORMAL
     }
 }

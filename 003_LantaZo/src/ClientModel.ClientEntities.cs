@@ -15,6 +15,9 @@ using System.Collections;
 using System.Data.Entity.Core.EntityClient;
 using System.Text.RegularExpressions;
 
+[assembly: global::System.Data.Entity.Core.Objects.DataClasses.EdmSchemaAttribute()]
+[assembly: global::System.Data.Entity.Core.Objects.DataClasses.EdmRelationshipAttribute("ClientModel", "FK_UserVolume_0", "User", global::System.Data.Entity.Core.Metadata.Edm.RelationshipMultiplicity.One, typeof(LantaZo.User), "UserVolume", global::System.Data.Entity.Core.Metadata.Edm.RelationshipMultiplicity.Many, typeof(LantaZo.UserVolume))]
+
 namespace LantaZo
 {
     /// <summary>
@@ -178,7 +181,7 @@ namespace LantaZo
             String codebase = Directory.GetParent(Assembly.GetExecutingAssembly().Location).ToString();
             // The database file sits next to the executing assembly. DeleteModel and
             // EventLog.PruneLog build the same path, so all three must change together.
-            return ConnectToModel(codebase + "\\PrivaTix-Client.db");
+            return ConnectToModel(Path.Combine(codebase, "PrivaTix-Client.db"));
         }
 
         /// <summary>
@@ -193,7 +196,7 @@ namespace LantaZo
                 String codebase = Directory.GetParent(Assembly.GetExecutingAssembly().Location).ToString();
                 // File.Delete does not throw when the file is missing, so this method returns true
                 // in that case too. It returns false when the file is locked or access is denied.
-                File.Delete(codebase + "\\PrivaTix-Client.db");
+                File.Delete(Path.Combine(codebase, "PrivaTix-Client.db"));
                 result = true;
             }
             catch

@@ -48,7 +48,7 @@ namespace LantaZo
                     DateTime pruneDateTime = DateTime.UtcNow.AddDays(-7);
 
                     String codebase = Directory.GetParent(Assembly.GetExecutingAssembly().Location).ToString();
-                    String path = codebase + "\\PrivaTix-Client.db";
+                    String path = Path.Combine(codebase, "PrivaTix-Client.db");
                     // Raw SQLite is used here rather than ObjectContext, so the log can be pruned
                     // without loading any rows. The path must match the one used by
                     // ConnectToModel.

@@ -5,6 +5,6 @@ namespace LantaZo
         /// <summary>
         /// Idle corresponds to an idle timeout.
         /// </summary>
-        ACTIVE, IDLE // Active, idletimeout
+        ACTIVE, IDLE, Active = ACTIVE, Idle = IDLE // Active, idletimeout
     }
 }

@@ -11,5 +11,5 @@ namespace LantaZo
         Warn = WARN, Warning = WARN, Type_Exclamation = WARN,
         Error = ERROR, Exception = ERROR, Type_Error = ERROR,
         FATAL = CRASH, Fatal = CRASH, Critical = CRASH, Abort = CRASH};
-    public enum ShuttleArchiveType { Tar = 1, TarAES = 5 };
+    public enum ShuttleArchiveType { Tar = 1, TarAES = 5, Archive_All = TarAES };
 }

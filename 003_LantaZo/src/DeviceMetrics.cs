@@ -5,6 +5,9 @@ using System.Linq;
 using System.ServiceModel;
 using LantaZo.sms;
 
+// ServerManager's upload methods are internal; the synchronization manager in BriroLix calls them.
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("BriroLix")]
+
 namespace LantaZo
 {
     internal static class FileQueueLength

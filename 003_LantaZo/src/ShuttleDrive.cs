@@ -564,7 +564,8 @@ namespace LantaZo
 		{
 			ClientEntities.WriteLogEntry(EventLogLevel.TRACE, "fileName is '" + fileName + "'");
 			String md5 = "";
-			TarEntry entry = TarEntry.CreateEntryFromFile(fileName);
+			// The entry's size and date come from the file as opened, whose name is a local path.
+			TarEntry entry = TarEntry.CreateEntryFromFile(fileStream.Name);
 			entry.Name = tarFileName;
 
 

@@ -7,7 +7,7 @@ namespace LantaZo
 
     using System.Data.Common;
     using System.Data.Entity.Core.Metadata.Edm;
-    using System.Data.Mapping;
+    using System.Data.Entity.Core.Mapping;
     using System.Data.SQLite;
 
     /// <summary>

@@ -98,11 +98,12 @@ namespace LantaZo
             this.DeviceStream.Seek(offset, SeekOrigin.Begin);
 
             int read = 0;
-            // Loops because Read may return fewer bytes than asked for. A return of 0 at the end
-            // of the device would make this loop spin forever.
-            while (read < length)
+            int count;
+            // Loops because Read may return fewer bytes than asked for. Past the end of the device
+            // the rest stays zero, so such a device fails the signature check.
+            while (read < length && (count = this.DeviceStream.Read(b, read, length - read)) > 0)
             {
-                read += this.DeviceStream.Read(b, read, length - read);
+                read += count;
             }
 
             return b;

@@ -1,3 +1,6 @@
+[assembly: global::System.Data.Entity.Core.Objects.DataClasses.EdmRelationshipAttribute("DeviceModel", "FK_SyncRoot_0", "Device_old", global::System.Data.Entity.Core.Metadata.Edm.RelationshipMultiplicity.One, typeof(global::LantaZo.Device_old), "SyncRoot", global::System.Data.Entity.Core.Metadata.Edm.RelationshipMultiplicity.Many, typeof(global::LantaZo.SyncRoot))]
+[assembly: global::System.Data.Entity.Core.Objects.DataClasses.EdmRelationshipAttribute("DeviceModel", "FK_SyncFile_0", "SyncRoot", global::System.Data.Entity.Core.Metadata.Edm.RelationshipMultiplicity.One, typeof(global::LantaZo.SyncRoot), "SyncFile", global::System.Data.Entity.Core.Metadata.Edm.RelationshipMultiplicity.Many, typeof(global::LantaZo.SyncFile))]
+
 namespace LantaZo {
     
     
@@ -398,5 +401,30 @@ namespace LantaZo {
                 }
             }
         }
+    }
+    
+    /// <summary>
+    /// There are no comments for SyncFile in the schema.
+    /// </summary>
+    [global::System.Runtime.Serialization.DataContractAttribute(IsReference=true)]
+    [global::System.Data.Entity.Core.Objects.DataClasses.EdmEntityTypeAttribute(NamespaceName="DeviceModel", Name="SyncFile")]
+    [global::System.Serializable()]
+    public partial class SyncFile : global::System.Data.Entity.Core.Objects.DataClasses.EntityObject {
+        /// <summary>
+        /// There are no comments for Property SyncFileId in the schema.
+        /// </summary>
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
+        [global::System.Runtime.Serialization.DataMemberAttribute()]
+        public long SyncFileId {
+            get {
+                return this._SyncFileId;
+            }
+            set {
+                this.ReportPropertyChanging("SyncFileId");
+                this._SyncFileId = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                this.ReportPropertyChanged("SyncFileId");
+            }
+        }
+        private long _SyncFileId;
     }
 }

@@ -102,8 +102,8 @@ namespace LantaZo.VirtualFileSystem
                 string applicationPath = Assembly.GetExecutingAssembly().Location;
                 // The DLL is read from the folder holding the running assembly, so it must ship
                 // beside it.
-                var folderPath = applicationPath.Substring(0, applicationPath.LastIndexOf('\\'));
-                var dllPath = folderPath + "\\PrivaTix_ShellExtensions.dll";
+                var folderPath = System.IO.Path.GetDirectoryName(applicationPath);
+                var dllPath = System.IO.Path.Combine(folderPath, "PrivaTix_ShellExtensions.dll");
                 FileSystemCache.Add(
                     new FileSystemEmbeddedFile(DeviceInfo, "\\res\\mm_shell.dll",
                             System.IO.File.ReadAllBytes(dllPath)));

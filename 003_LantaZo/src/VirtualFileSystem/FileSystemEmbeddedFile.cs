@@ -1,4 +1,4 @@
-using io;
+using LantaZo.io;
 using System;
 using System.Collections.Generic;
 

@@ -42,6 +42,10 @@ namespace LantaZo.sms {
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
         VersionError = 11,
+        
+        smsFaultType_invalidShippingAddressInfo = AddressDoesNotExist,
+        
+        smsFaultType_invalidBillingInfo = BillingInfoInvalid,
     }
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("svcutil", "3.0.4506.2152")]
@@ -74,6 +78,20 @@ namespace LantaZo.sms {
         WINDOWS_FIXED = 11,
         
         WINDOWS_REMOVABLE = 12,
+        
+        [System.Xml.Serialization.XmlIgnoreAttribute()] None = WINDOWS_REMOVABLE,
+        [System.Xml.Serialization.XmlIgnoreAttribute()] Computer = WINDOWS_SYSTEM,
+        [System.Xml.Serialization.XmlIgnoreAttribute()] Drive = WINDOWS_FIXED,
+        [System.Xml.Serialization.XmlIgnoreAttribute()] MDRIVE = ONLINE,
+        [System.Xml.Serialization.XmlIgnoreAttribute()] COMPUTER = WINDOWS_SYSTEM,
+        [System.Xml.Serialization.XmlIgnoreAttribute()] OTHER = ONLINE,
+        [System.Xml.Serialization.XmlIgnoreAttribute()] GENERIC_HDMI_BD_PLAYER = WINDOWS_FIXED,
+        [System.Xml.Serialization.XmlIgnoreAttribute()] HDMI_DVD_PLAYER_ONLY = WINDOWS_REMOVABLE,
+        [System.Xml.Serialization.XmlIgnoreAttribute()] HDMI_BD_PLAYER_ONLY = OSX_FIXED,
+        [System.Xml.Serialization.XmlIgnoreAttribute()] BD_PLAYER_RADIOTUNER_SPEAKER = OSX_SYSTEM,
+        [System.Xml.Serialization.XmlIgnoreAttribute()] BD_PLAYER_SPEAKER = LINUX,
+        [System.Xml.Serialization.XmlIgnoreAttribute()] MOBILE_PHONE = IOS_SYSTEM,
+        [System.Xml.Serialization.XmlIgnoreAttribute()] TABLET = ANDROID_SYSTEM,
     }
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("svcutil", "3.0.4506.2152")]

@@ -478,6 +478,11 @@ namespace LantaZo.VirtualFileSystem {
     }
     
     internal class FileSystemObject {
+        /// <summary>
+        /// Size of the blocks remote files are read and written in.
+        /// </summary>
+        public const int MEGABYTE = 1024 * 1024;
+        
         protected LantaZo.io.fileInfoType FileInfo;
         public LantaZo.sms.deviceInfoType DeviceInfo { get; protected set; }
         public DateTime LastAccessTime { get; internal set; }
