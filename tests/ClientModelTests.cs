@@ -59,7 +59,7 @@ namespace Tests
 			ClientEntities.WriteLogEntry(EventLogLevel.Debug, debug);
 
 			EventLog entry = Entry(info);
-			Assert.Equal(EventLogLevel.INFO, Enum.Parse(typeof(EventLogLevel), entry.Level));
+			Assert.Equal("INFO", entry.Level);
 			Assert.Equal("Tests.ClientModelTests.WriteLogEntry_StoresEntriesFromTheSeededLevelUp_WithSource()", entry.Source);
 			Assert.Null(Entry(debug));
 		}
@@ -78,7 +78,7 @@ namespace Tests
 			}
 
 			EventLog entry = Entry(message);
-			Assert.Equal(EventLogLevel.FATAL, Enum.Parse(typeof(EventLogLevel), entry.Level));
+			Assert.Equal("CRASH", entry.Level);
 			Assert.Contains("Exception: InvalidOperationException Source: Tests Message: broken", entry.StackTrace);
 			Assert.Contains(nameof(WriteLogEntry_Fatal_KeepsTheExceptionAndTheStack), entry.StackTrace);
 			Assert.Contains("Stack Back Trace:", entry.StackTrace);

@@ -7,6 +7,7 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using LantaZo;
 using Win32;
+using User32 = Win32.User32;
 using PrivaTix_OS;
 using System.Linq;
 using System.ComponentModel;

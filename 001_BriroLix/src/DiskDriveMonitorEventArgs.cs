@@ -1,5 +1,6 @@
 using System;
 using LantaZo;
+using sms = LantaZo.sms;
 
 namespace BriroLix
 {

@@ -4,6 +4,7 @@ using System.IO;
 using System.Management;
 using LantaZo;
 using PrivaTix_OS;
+using sms = LantaZo.sms;
 
 namespace BriroLix
 {

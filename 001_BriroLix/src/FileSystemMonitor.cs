@@ -3,12 +3,15 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Data;
+using System.Data.Entity;
 using System.Data.Entity.Core.Objects.DataClasses;
 using System.ComponentModel;
 using System.IO;
 using System.ServiceModel;
 using System.Management;
 using Win32;
+using Kernel32 = Win32.Kernel32;
+using Shell32 = Win32.Shell32;
 using LantaZo;
 using System.Threading;
 using BriroLix.Helpers;
@@ -697,7 +700,7 @@ namespace BriroLix
             {
                 // The constructor throws if the folder does not exist. The catch logs it so one
                 // missing root doesn't stop the others being watched.
-                FileSystemWatcher fsw = new System.IO.FileSystemWatcher(localPath);
+                FileSystemWatcher fsw = new System.IO.FileSystemWatcher(localPath.Replace('\\', Path.DirectorySeparatorChar));
                 // Size and attribute changes are not watched; content writes arrive through
                 // LastWrite.
                 fsw.NotifyFilter = NotifyFilters.FileName | NotifyFilters.DirectoryName | NotifyFilters.LastWrite;
@@ -727,7 +730,7 @@ namespace BriroLix
         private void FSW_OnChanged(object sender, FileSystemEventArgs e)
         {
             // skip events for the PrivaTix-Account-#.###### file - it creates a feedback loop!
-            if (e.FullPath.Substring(e.FullPath.LastIndexOf('\\') + 1).StartsWith("PrivaTix-Account-") == false && e.FullPath.StartsWith(Application.StartupPath) == false)
+            if (Path.GetFileName(e.FullPath).StartsWith("PrivaTix-Account-") == false && e.FullPath.StartsWith(Application.StartupPath) == false)
             {
                 lock (FileEventList)
                 {
@@ -855,12 +858,12 @@ namespace BriroLix
                         {
                             var sqliteException = ex.InnerException as System.Data.SQLite.SQLiteException;
 
-                            if (sqliteException.ErrorCode == System.Data.SQLite.SQLiteErrorCode.Busy)
+                            if (sqliteException.ResultCode == System.Data.SQLite.SQLiteErrorCode.Busy)
                             {
                                 ClientEntities.WriteLogEntry(EventLogLevel.Error, "Retrying " + msg, ex, DeviceUUID);
                                 retryEvent = true;
                             }
-                            else if (sqliteException.ErrorCode == System.Data.SQLite.SQLiteErrorCode.Constraint)
+                            else if (sqliteException.ResultCode == System.Data.SQLite.SQLiteErrorCode.Constraint)
                             {
                                 ClientEntities.WriteLogEntry(EventLogLevel.Error, "Skipping " + msg, ex, DeviceUUID);
                             }
@@ -921,7 +924,7 @@ namespace BriroLix
             ClientEntities.WriteLogEntry(EventLogLevel.Verbose, "Path is '" + fileEvent.FullPath + "'");
             ClientEntities.WriteLogEntry(EventLogLevel.Verbose, "Event type is '" + fileEvent.ChangeType + "'");
 
-            string path = fileEvent.FullPath;
+            string path = fileEvent.FullPath.Replace('/', '\\');
             int numChanges = 0;
 
             // Exclusion is checked on the raw path, before "\.\" is removed.
@@ -978,7 +981,7 @@ namespace BriroLix
                 // exist in our database, as might the source.
                 if (fileEvent.ChangeType == WatcherChangeTypes.Renamed)
                 {
-                    string oldPath = ((RenamedEventArgs)fileEvent).OldFullPath;
+                    string oldPath = ((RenamedEventArgs)fileEvent).OldFullPath.Replace('/', '\\');
                     ClientEntities.WriteLogEntry(EventLogLevel.Verbose, "The event type is 'Renamed'; original path is '" + oldPath + "'", null, DeviceUUID);
 
                     // The old path's parent always needs to equal the new path's directory name.

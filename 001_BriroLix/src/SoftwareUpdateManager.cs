@@ -31,7 +31,7 @@ namespace BriroLix
 
             ProcessStartInfo procInfo = new ProcessStartInfo();
             procInfo.CreateNoWindow = true;
-            procInfo.FileName = Application.StartupPath + @"\update.exe";
+            procInfo.FileName = System.IO.Path.Combine(Application.StartupPath, "update.exe");
             procInfo.Arguments = "/S";
 
             ClientEntities.WriteLogEntry(EventLogLevel.Type_Verbose, "procInfo.FileName is '" + procInfo.FileName + "'");
@@ -73,7 +73,7 @@ namespace BriroLix
 
                 webClient.DownloadProgressChanged += new DownloadProgressChangedEventHandler(WebClient_DownloadProgressChanged);
                 webClient.DownloadFileCompleted += new AsyncCompletedEventHandler(WebClient_DownloadFileCompleted);
-                webClient.DownloadFileAsync(new Uri(UpdateUrl), @"update.exe");
+                webClient.DownloadFileAsync(new Uri(UpdateUrl), System.IO.Path.Combine(Application.StartupPath, "update.exe"));
 
                 if (DownloadStarted != null)
                 {

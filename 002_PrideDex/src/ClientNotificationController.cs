@@ -86,7 +86,7 @@ namespace PrideDex
                 queryParameters = e.Url.Query.Substring(1).Split('&');
             }
 
-            switch (e.Url.Host)
+            switch (e.Url.AbsolutePath)
             {
                 // try to use existing credentials to log the user in to a given location
                 case "auto-login":

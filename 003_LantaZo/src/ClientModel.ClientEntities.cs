@@ -46,6 +46,11 @@ namespace LantaZo
         /// </summary>
         private static EventLogLevel? LoggerLevel = null;
         /// <summary>
+        /// The declared name of each level. The callers' other names share these values, so
+        /// ToString() could give any of them.
+        /// </summary>
+        private static readonly String[] LevelNames = { "TRACE", "DEBUG", "INFO", "WARN", "ALERT", "ERROR", "CRASH" };
+        /// <summary>
         /// Provides authentication for the current user.
         /// </summary>
         public static User LoggerUser = null;
@@ -447,7 +452,7 @@ namespace LantaZo
                     log.DateTime = DateTime.UtcNow;
                     log.ProcessId = processId;
                     log.ThreadId = threadId;
-                    log.Level = level.ToString();
+                    log.Level = LevelNames[(int)level];
                     log.Source = source;
                     log.Message = message;
                     log.StackTrace = stackTrace;
@@ -470,7 +475,7 @@ namespace LantaZo
                         LoggerUser = LantaZo.User.GetCurrent();
                     using (LantaZo.sms.smsExternalServiceClient smsWrapper = LantaZo.sms.smsExternalServiceClient.CreateHttps(LoggerUser))
                     {
-                        smsWrapper.sendLog(deviceUuid, level.ToString(), source + ": " + message + "\r\n" + stackTrace, DateTime.UtcNow, System.Reflection.Assembly.GetEntryAssembly().GetName().Version.ToString());
+                        smsWrapper.sendLog(deviceUuid, LevelNames[(int)level], source + ": " + message + "\r\n" + stackTrace, DateTime.UtcNow, System.Reflection.Assembly.GetEntryAssembly().GetName().Version.ToString());
                     }
                 }
                 catch

@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using System.Drawing;
-using LantaZo.Libraries.Media;
 
 namespace ValtaTra
 {
@@ -22,7 +21,8 @@ namespace ValtaTra
       ExcludedChildren = 4, //Node is not excluded explicitly but children are excluded explicity
       ExcludedByParent = 5, //Node is not excluded explicity, but parent is excluded explicity
       Excluded = 6, //Node is excluded explicitly by the user
-      Unset = 7 //Default value is set on nodestate.  This means node is not kep track of.  And will be left at default checkstate
+      Unset = 7, //Default value is set on nodestate.  This means node is not kep track of.  And will be left at default checkstate
+      Unchecked = NotIncluded, Parent = IncludedChildren, ParentIncluded = IncludedByParent, Partial = ExcludedChildren, ParentExcluded = ExcludedByParent
     }
 
     public class NodeState : EventArgs

@@ -109,9 +109,17 @@ namespace ValtaTra
                     case PrivaTixDeviceStatus.AlreadyUploadedViaBroadband:
                         statusText = "already uploaded via broadband";
                         break;
+                    // These two have other names as well (Local, Idle, RemoteOnly...), so their
+                    // enum name is not the word to show.
+                    case PrivaTixDeviceStatus.Connected:
+                        statusText = "connected";
+                        break;
+                    case PrivaTixDeviceStatus.Disconnected:
+                        statusText = "disconnected";
+                        break;
                     default:
-                        // The enum name is lowercased, so Idle shows as "The device is idle". The
-                        // one multi-word status above gets its own spaced wording.
+                        // The enum name is lowercased, so Loaded shows as "The device is loaded".
+                        // The multi-word statuses above get their own spaced wording.
                         statusText = DeviceInfo.DeviceStatus.ToString().ToLower();
                         break;
                 }

@@ -1,7 +1,5 @@
 using LantaZo;
-using ValtaTra.Extensions;
 using ValtaTra.ViewEventArgs;
-using ValtaTra.ViewModels;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

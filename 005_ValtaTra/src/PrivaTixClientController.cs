@@ -27,7 +27,10 @@ namespace ValtaTra {
         WINDOWS_REMOVABLE,
         OSX,
         IPHONE,
-        SHUTTLE_DRIVE
+        SHUTTLE_DRIVE,
+        MDrive = ONLINE, MDRIVE = ONLINE, Other = ONLINE, OTHER = ONLINE, COMPUTER = WINDOWS_SYSTEM,
+        BD_PLAYER = WINDOWS_FIXED, BD_PLAYER_SYSTEM = OSX, MOBILE_PHONE = IPHONE, TABLET = SHUTTLE_DRIVE,
+        UNKNOWN = WINDOWS_REMOVABLE
     }
 
     public enum PrivaTixDeviceStatus {
@@ -42,14 +45,17 @@ namespace ValtaTra {
         Removed,
         Changed,
         NoChange,
-        UploadingRules
+        UploadingRules,
+        New = Added, Update = Changed, Remove = Removed, NoChanges = NoChange, SaveInProgress = UploadingRules,
+        Local = Connected, ActiveCanWrite = Connected, Idle = Connected, RemoteOnly = Disconnected
     }
 
     public enum PrivaTixDialogIcons {        
         Logo = 0,
         Alert,
         Question,
-        ShuttleDrive
+        ShuttleDrive,
+        Warning = Alert
     }
 
     /// <summary>
@@ -88,13 +94,11 @@ namespace ValtaTra {
         ShippingInfoInvalidDialog,
         ShuttleDriveNoDevicesDialog,
         ClientNotificationView,
-        RemoveDeviceDialog
+        RemoveDeviceDialog,
+        Login = LoginDialog, PRIVATIX_INVALID_CERTIFICATE = CertificateRevokedDialog,
+        CannotContactServerDialog = CommunicationErrorDialog, ConnectionErrorDialog = CommunicationErrorDialog,
+        RetryDialog = DeviceUsageUploadFailedDialog, AlertDialog = ShuttleDriveCancelDialog,
+        InitFailure = ShuttleDriveElevationDialog
     }
-
-    /// <summary>
-    /// Passed by ref so a handler can change the message and set handled to tell the caller it was
-    /// consumed.
-    /// </summary>
-    public delegate void WindowProcHandler(object sender, ref Message msg, ref bool handled);
 
 }

@@ -18,7 +18,7 @@ namespace BriroLix.Helpers
         {
             ClientEntities.WriteLogEntry(EventLogLevel.Trace, "");
             TemporaryDirectories.Add(Environment.GetFolderPath(Environment.SpecialFolder.InternetCache).ToLower());
-            TemporaryDirectories.Add(Path.Combine(Environment.GetEnvironmentVariable("SystemRoot"), "Temp").ToLower());
+            TemporaryDirectories.Add(Path.Combine(Environment.GetEnvironmentVariable("SystemRoot") ?? "", "Temp").ToLower());
             TemporaryDirectories.Add(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Temp").ToLower());
             AddFolderFromSystemVariable("TMP", EnvironmentVariableTarget.Machine);
             AddFolderFromSystemVariable("TEMP", EnvironmentVariableTarget.Machine);
