@@ -17,7 +17,7 @@ namespace BriroLix
     {
         public char DriveLetter { get; private set; }
         public string DeviceUUID { get; private set; }
-        public string AccountUUID { get; private set; }
+        private string AccountUUID;
         private Thread SynchronizationThread;
         private AutoResetEvent SynchronizationPendingEvent;
         private ManualResetEvent CancellationPendingEvent;

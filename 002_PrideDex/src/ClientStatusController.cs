@@ -588,7 +588,7 @@ namespace PrideDex {
 
                 deviceInfo.DeviceStatus = PrivaTixDeviceStatus.Local;
             } catch (Exception ex) {
-                ClientEntities.WriteLogEntry(EventLogLevel.Abort, null, ex);
+                ClientEntities.WriteLogEntry(EventLogLevel.Abort, "", ex);
 
                 // If a device is not in the local database, but does have a UUID then we know it can be retrived from the Cloud
                 if (deviceInfo.DeviceUUID != null) {
