@@ -34,7 +34,7 @@ namespace Tests
 
 		public void Dispose()
 		{
-			Admin("{\"action\": \"account\", \"email\": \"" + TestEnvironment.Email + "\", \"paid\": false, \"disabled\": false}");
+			TestEnvironment.Admin("{\"action\": \"account\", \"email\": \"" + TestEnvironment.Email + "\", \"paid\": false, \"disabled\": false}");
 			DeviceEntities.DeleteModel(Drive, User.AccountUUID);
 			TestEnvironment.DeleteDrive(Drive);
 			File.Delete(Image);
@@ -53,11 +53,6 @@ namespace Tests
 			}
 		}
 
-		private static void Admin(string body)
-		{
-			using (WebClient client = new WebClient())
-				client.UploadString("http://127.0.0.1:8780/admin", body);
-		}
 
 		private static string Synchronize(ShuttleDrive drive)
 		{
@@ -100,7 +95,7 @@ namespace Tests
 			}
 
 			// Ordered as the wizard orders it; a ShuttleDrive is paid for.
-			Admin("{\"action\": \"account\", \"email\": \"" + TestEnvironment.Email + "\", \"paid\": true}");
+			TestEnvironment.Admin("{\"action\": \"account\", \"email\": \"" + TestEnvironment.Email + "\", \"paid\": true}");
 			shuttleDriveInfoType ordered;
 			using (smsExternalServiceClient client = smsExternalServiceClient.CreateHttps(User))
 			{
@@ -153,7 +148,7 @@ namespace Tests
 			Assert.Equal("Complete", Synchronize(new ShuttleDrive(Image, User)));
 			Assert.Equal("00", Encoding.ASCII.GetString(File.ReadAllBytes(Image), 512 + 44, 2));
 
-			Admin("{\"action\": \"account\", \"email\": \"" + TestEnvironment.Email + "\", \"disabled\": true}");
+			TestEnvironment.Admin("{\"action\": \"account\", \"email\": \"" + TestEnvironment.Email + "\", \"disabled\": true}");
 			Assert.Equal("Failed", Synchronize(new ShuttleDrive(Image, User)));
 		}
 	}

@@ -98,16 +98,6 @@ namespace Tests
 				return client.getFileList(DeviceId, folder).Select(f => f.fileName).OrderBy(n => n).ToArray();
 		}
 
-		/// <summary>
-		/// A test-only call of the stand-in, followed by new connections: Mono keeps an HTTPS
-		/// connection open with the client certificate it was opened with.
-		/// </summary>
-		private static void Admin(string json)
-		{
-			using (WebClient client = new WebClient())
-				client.UploadString("http://127.0.0.1:8780/admin", json);
-			ServicePointManager.FindServicePoint(new Uri(LantaZo.io.ioServiceClient.ioServiceURL)).CloseConnectionGroup("");
-		}
 
 		[Fact]
 		public void ChangesReachTheServer_AndTheBacklogGoesToZero()
@@ -147,14 +137,14 @@ namespace Tests
 		{
 			Start();
 			WaitUntilIdle();
-			Admin("{\"action\": \"revoke\", \"clientId\": \"" + User.GetCurrent().ClientUUID + "\"}");
+			TestEnvironment.Admin("{\"action\": \"revoke\", \"clientId\": \"" + User.GetCurrent().ClientUUID + "\"}");
 			File.WriteAllText(Drive + ":/Docs/c.txt", "c");
 			Assert.True(FileSystemMonitorTests.WaitFor(() => Raised("CertificateInvalid")));
 			Assert.NotEqual(0, PendingRows());
 			Stop();
 
 			TestEnvironment.SignIn();
-			Admin("{\"action\": \"remove-device\", \"deviceId\": \"" + DeviceId + "\"}");
+			TestEnvironment.Admin("{\"action\": \"remove-device\", \"deviceId\": \"" + DeviceId + "\"}");
 			Start();
 			Assert.True(FileSystemMonitorTests.WaitFor(() => Raised("DeviceRemoved")));
 			Assert.NotEqual(0, PendingRows());

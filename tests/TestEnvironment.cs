@@ -1,8 +1,15 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Threading;
+using System.Windows.Forms;
 using LantaZo;
 using LantaZo.sms;
+using PrideDex;
 using Xunit;
+
+// Windows of different test classes on Mono's one X connection interfere when run side by side.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Tests
 {
@@ -14,7 +21,11 @@ namespace Tests
 	/// - InitializeLogger(): creates the client database if missing and initializes the logger
 	///   once per process. Call it first: logging before it throws.
 	/// - SignIn(): signs the stand-in's test account in (stubs/start must be running) and stores the
-	///   certificate in the current OS user's row, as LoginController does. Returns the user.
+	///   certificate in the current OS user's row, as LoginController does; later calls open new
+	///   connections with it. Returns the user.
+	/// - Admin(json): a test-only call of the stand-in (README "Stand-ins"), then new connections,
+	///   since Mono keeps an HTTPS connection open with the client certificate it was opened with.
+	/// - new RunningProgram(): the client started as Program.Main starts it (see the class).
 	/// - CreateDrive() / DeleteDrive(letter): a drive stand-in is an empty folder named like the
 	///   drive ("E:") in the working directory, where MONO_IOMAP=all resolves "E:\x".
 	/// </summary>
@@ -49,7 +60,21 @@ namespace Tests
 			}
 			// The logger caches the user of its first FATAL entry; User.GetCurrent() prefers it.
 			ClientEntities.LoggerUser = null;
+			CloseConnections();
 			return User.GetCurrent();
+		}
+
+		public static void Admin(string json)
+		{
+			using (WebClient client = new WebClient())
+				client.UploadString("http://127.0.0.1:8780/admin", json);
+			CloseConnections();
+		}
+
+		private static void CloseConnections()
+		{
+			ServicePointManager.FindServicePoint(new Uri(LantaZo.io.ioServiceClient.ioServiceURL)).CloseConnectionGroup("");
+			ServicePointManager.FindServicePoint(new Uri("https://tsms.p.backup-host.example/")).CloseConnectionGroup("");
 		}
 
 		public static char CreateDrive()
@@ -74,8 +99,99 @@ namespace Tests
 		}
 	}
 
+	/// <summary>
+	/// The client started as Program.Main starts it, on its own UI thread. A form shown before the
+	/// program's window answers Application.Exit first: it records the request and keeps the
+	/// program running, since on Mono an exit also stops the windows of the tests after it.
+	/// </summary>
+	public sealed class RunningProgram : IDisposable
+	{
+		public Form MainForm;
+		public volatile bool ExitRequested;
+		private volatile bool AllowExit;
+		private readonly Thread ProgramThread;
+
+		public RunningProgram()
+		{
+			TestEnvironment.InitializeLogger();
+			ClientEntities.LoggerUser = null;
+			var started = new ManualResetEvent(false);
+			ProgramThread = new Thread(() =>
+			{
+				Form exitGuard = new Form { ShowInTaskbar = false };
+				exitGuard.FormClosing += (o, e) =>
+				{
+					ExitRequested |= e.CloseReason == CloseReason.ApplicationExitCall;
+					e.Cancel = !AllowExit;
+				};
+				exitGuard.Show();
+				MainForm = new Controller().Initialize();
+				started.Set();
+				Application.Run(MainForm);
+			});
+			ProgramThread.SetApartmentState(ApartmentState.STA);
+			ProgramThread.Start();
+			started.WaitOne();
+		}
+
+		public T OnUi<T>(Func<T> action)
+		{
+			return (T)MainForm.Invoke(action);
+		}
+
+		public void Dispose()
+		{
+			if (!ProgramThread.IsAlive)
+				return;
+			if (Controller.ClientNotificationController != null)
+				smsExternalServiceClient.ClientNotificationReceived -= Controller.ClientNotificationController.ClientNotificationEvent;
+			if (Controller.DeviceNotificationController != null)
+				smsExternalServiceClient.DeviceInfoNotificationReceived -= Controller.DeviceNotificationController.DeviceNotificationEvent;
+			if (Controller.DiskController != null)
+				Controller.DiskController.ShutDown();
+			Controller.DiskController = null;
+			AllowExit = true;
+			MainForm.Invoke(new MethodInvoker(Application.ExitThread));
+			ProgramThread.Join();
+		}
+	}
+
+	/// <summary>
+	/// Mono's WindowsFormsSynchronizationContext posts through one control, made on the thread that
+	/// first uses it. Were that a test's program thread, posts (BackgroundWorker completions among
+	/// them) would stop once it ends, so a thread that pumps for the whole run makes it first.
+	/// </summary>
+	public class SynchronizationThread
+	{
+		private static Thread Thread;
+
+		public SynchronizationThread()
+		{
+			lock (typeof(SynchronizationThread))
+			{
+				if (Thread != null)
+					return;
+				var ready = new ManualResetEvent(false);
+				Thread = new Thread(() =>
+				{
+					new WindowsFormsSynchronizationContext().Post(_ => ready.Set(), null);
+					Application.Run();
+				});
+				Thread.IsBackground = true;
+				Thread.SetApartmentState(ApartmentState.STA);
+				Thread.Start();
+				ready.WaitOne();
+			}
+		}
+	}
+
 	[CollectionDefinition(TestEnvironment.Database)]
-	public class DatabaseCollection
+	public class DatabaseCollection : ICollectionFixture<SynchronizationThread>
+	{
+	}
+
+	[CollectionDefinition("Views")]
+	public class ViewsCollection : ICollectionFixture<SynchronizationThread>
 	{
 	}
 }

@@ -13,6 +13,7 @@ using Xunit;
 
 namespace Tests
 {
+	[Collection("Views")]
 	public class ViewsTests : IDisposable
 	{
 		private readonly UserInterface UI = new UserInterface(true);

@@ -737,6 +737,7 @@ namespace PrideDex
         private void SkipInitialSetup()
         {
             View.CurrentPanel = DeviceSetupWizard.Panels.Canceled;
+            View.NextEnabled = true;
             View.CurrentState = DeviceSetupWizard.State.Idle;
         }
 

@@ -2,6 +2,8 @@ using System;
 using System.Windows.Forms;
 using LantaZo;
 
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Tests")]
+
 namespace PrideDex
 {
 	static class Program
