@@ -36,19 +36,12 @@ namespace Tests
 			return Program.OnUi(action);
 		}
 
-		private T OpenForm<T>() where T : Form
-		{
-			T form = null;
-			Assert.True(FileSystemMonitorTests.WaitFor(() => (form = OnUi(() => Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible))) != null), typeof(T).Name);
-			return form;
-		}
-
-		private static T Find<T>(Control parent, string name) where T : Control
+		internal static T Find<T>(Control parent, string name) where T : Control
 		{
 			return (T)parent.Controls.Find(name, true).Single();
 		}
 
-		private static User SignedIn(bool setupComplete)
+		internal static User SignedIn(bool setupComplete)
 		{
 			TestEnvironment.SignIn();
 			using (ClientEntities context = ClientEntities.ConnectToModel())
@@ -71,7 +64,7 @@ namespace Tests
 			}
 			StartProgram();
 
-			LoginDialog dialog = OpenForm<LoginDialog>();
+			LoginDialog dialog = Program.OpenForm<LoginDialog>();
 			foreach (string password in new[] { "wrong", TestEnvironment.Password })
 			{
 				OnUi(() =>
@@ -88,7 +81,7 @@ namespace Tests
 				}
 			}
 
-			OpenForm<ClientStatusView>();
+			Program.OpenForm<ClientStatusView>();
 			User stored = User.GetCurrent();
 			Assert.NotNull(stored.Certificate);
 			Assert.False(stored.SetupWizardComplete.Value);
@@ -102,7 +95,7 @@ namespace Tests
 			SignedIn(false);
 			StartProgram();
 
-			ClientStatusView view = OpenForm<ClientStatusView>();
+			ClientStatusView view = Program.OpenForm<ClientStatusView>();
 			DeviceSetupWizard wizard = OnUi(() => Descendants(view).OfType<DeviceSetupWizard>().Single());
 			// Welcome -> Next -> the device list; with no drive to choose, Cancel skips to the last
 			// page, where Next finishes the setup.
@@ -143,7 +136,7 @@ namespace Tests
 				File.WriteAllText(drive + ":/Docs/a.txt", "a");
 				OnUi(() => { Controller.DiskController.AddFileSystemMonitor(drive); return 0; });
 
-				CertificateRevokedDialog dialog = OpenForm<CertificateRevokedDialog>();
+				CertificateRevokedDialog dialog = Program.OpenForm<CertificateRevokedDialog>();
 				OnUi(() => { Find<Button>(dialog, "btn_Ok").PerformClick(); return 0; });
 				Assert.True(FileSystemMonitorTests.WaitFor(() => { using (ClientEntities context = ClientEntities.ConnectToModel()) return !context.User.Any(); }));
 				Assert.True(FileSystemMonitorTests.WaitFor(() => Program.ExitRequested));

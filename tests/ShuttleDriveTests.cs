@@ -6,10 +6,12 @@ using System.Net;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
+using System.Windows.Forms;
 using BriroLix;
 using ICSharpCode.SharpZipLib.Tar;
 using LantaZo;
 using LantaZo.sms;
+using ValtaTra;
 using Xunit;
 
 namespace Tests
@@ -66,6 +68,38 @@ namespace Tests
 			return result;
 		}
 
+		/// <summary>
+		/// A device with two files, for which a ShuttleDrive is ordered as the wizard orders it (a
+		/// ShuttleDrive is paid for), and the image of the shipped drive.
+		/// </summary>
+		private shuttleDriveInfoType Order(out string deviceId)
+		{
+			Directory.CreateDirectory(Drive + ":/Docs");
+			File.WriteAllText(Drive + ":/Docs/a.txt", "first file");
+			File.WriteAllBytes(Drive + ":/b.bin", Enumerable.Range(0, 3000).Select(i => (byte)i).ToArray());
+			using (DeviceEntities context = DeviceEntities.CreateNewDevice(User.AccountUUID, Drive, deviceType.WINDOWS_FIXED))
+			{
+				deviceId = context.device.Single().device_id;
+				LantaZo.file.GetFromAbsolutePath(Drive + ":\\Docs\\a.txt", context, true);
+				LantaZo.file.GetFromAbsolutePath(Drive + ":\\b.bin", context, true);
+				context.SaveChanges();
+			}
+
+			TestEnvironment.Admin("{\"action\": \"account\", \"email\": \"" + TestEnvironment.Email + "\", \"paid\": true}");
+			shuttleDriveInfoType ordered;
+			using (smsExternalServiceClient client = smsExternalServiceClient.CreateHttps(User))
+			{
+				addressType address = new addressType { firstName = "Ann", lastName = "Lee", address1 = "1 Main St", address2 = "Apt 2", city = "Springfield", state = "IL", zip = "62701", country = "US", phone = "555-0100" };
+				client.setBillingInfo(new billingInfoType { billingAddress = address, creditCardInfo = new creditCardInfoType { type = creditCardType.Visa, ccnum = "4111111111111111", cvv = "123", expMonth = 12, expYear = 2030 } });
+				Assert.True(client.addShuttleDrive(address, new[] { deviceId }));
+				string device = deviceId;
+				ordered = client.getShuttleDriveList("").Single(d => d.deviceList.Any(v => v.deviceId == device));
+			}
+			WriteImage(ordered.driveId);
+
+			return ordered;
+		}
+
 		[Fact]
 		public void IsShuttleDrive_RecognisesTheImage_AndNotAPlainFile()
 		{
@@ -82,29 +116,8 @@ namespace Tests
 		[Fact]
 		public void SynchronizeShuttleDrive_WritesTheDevicesFilesEncrypted_AndTheServiceListsTheDeviceLoaded()
 		{
-			Directory.CreateDirectory(Drive + ":/Docs");
-			File.WriteAllText(Drive + ":/Docs/a.txt", "first file");
-			File.WriteAllBytes(Drive + ":/b.bin", Enumerable.Range(0, 3000).Select(i => (byte)i).ToArray());
 			string deviceId;
-			using (DeviceEntities context = DeviceEntities.CreateNewDevice(User.AccountUUID, Drive, deviceType.WINDOWS_FIXED))
-			{
-				deviceId = context.device.Single().device_id;
-				LantaZo.file.GetFromAbsolutePath(Drive + ":\\Docs\\a.txt", context, true);
-				LantaZo.file.GetFromAbsolutePath(Drive + ":\\b.bin", context, true);
-				context.SaveChanges();
-			}
-
-			// Ordered as the wizard orders it; a ShuttleDrive is paid for.
-			TestEnvironment.Admin("{\"action\": \"account\", \"email\": \"" + TestEnvironment.Email + "\", \"paid\": true}");
-			shuttleDriveInfoType ordered;
-			using (smsExternalServiceClient client = smsExternalServiceClient.CreateHttps(User))
-			{
-				addressType address = new addressType { firstName = "Ann", lastName = "Lee", address1 = "1 Main St", address2 = "Apt 2", city = "Springfield", state = "IL", zip = "62701", country = "US", phone = "555-0100" };
-				client.setBillingInfo(new billingInfoType { billingAddress = address, creditCardInfo = new creditCardInfoType { type = creditCardType.Visa, ccnum = "4111111111111111", cvv = "123", expMonth = 12, expYear = 2030 } });
-				Assert.True(client.addShuttleDrive(address, new[] { deviceId }));
-				ordered = client.getShuttleDriveList("").Single(d => d.deviceList.Any(v => v.deviceId == deviceId));
-			}
-			WriteImage(ordered.driveId);
+			shuttleDriveInfoType ordered = Order(out deviceId);
 
 			ShuttleDrive drive = new ShuttleDrive(Image, User);
 			int progress = 0;
@@ -151,5 +164,26 @@ namespace Tests
 			TestEnvironment.Admin("{\"action\": \"account\", \"email\": \"" + TestEnvironment.Email + "\", \"disabled\": true}");
 			Assert.Equal("Failed", Synchronize(new ShuttleDrive(Image, User)));
 		}
-	}
+	
+		[Fact]
+		public void ShuttleDriveController_AsksFirst_LoadsTheDrive_AndShowsTheDeviceLoaded()
+		{
+			string deviceId;
+			Order(out deviceId);
+			ControllerTests.SignedIn(true);
+			using (RunningProgram program = new RunningProgram())
+			{
+				// As DiskController's handler of an arriving device, off the UI thread.
+				new Thread(() => new PrideDex.ShuttleDriveController(Image, User).HandleDevice()).Start();
+				ShuttleDriveConnectedDialog connected = program.OpenForm<ShuttleDriveConnectedDialog>();
+				program.OnUi(() => { ControllerTests.Find<Button>(connected, "btn_Ok").PerformClick(); return 0; });
+
+				ShuttleDriveLoadedDialog loaded = program.OpenForm<ShuttleDriveLoadedDialog>();
+				Assert.Equal(1, program.OnUi(() => loaded.Controls.OfType<DeviceInfoListControl>().Count()));
+				using (smsExternalServiceClient client = smsExternalServiceClient.CreateHttps(User))
+					Assert.True(client.getShuttleDriveList("").SelectMany(d => d.deviceList).Single(d => d.deviceId == deviceId).deviceLoaded);
+				program.OnUi(() => { ControllerTests.Find<Button>(loaded, "btn_Ok").PerformClick(); return 0; });
+			}
+		}
+}
 }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Threading;
 using System.Windows.Forms;
@@ -137,6 +138,16 @@ namespace Tests
 		public T OnUi<T>(Func<T> action)
 		{
 			return (T)MainForm.Invoke(action);
+		}
+
+		/// <summary>
+		/// Waits for a shown window of the type and returns it.
+		/// </summary>
+		public T OpenForm<T>() where T : Form
+		{
+			T form = null;
+			Assert.True(FileSystemMonitorTests.WaitFor(() => (form = OnUi(() => Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible))) != null), typeof(T).Name);
+			return form;
 		}
 
 		public void Dispose()
