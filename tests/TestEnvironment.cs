@@ -160,7 +160,11 @@ namespace Tests
 				smsExternalServiceClient.DeviceInfoNotificationReceived -= Controller.DeviceNotificationController.DeviceNotificationEvent;
 			if (Controller.DiskController != null)
 				Controller.DiskController.ShutDown();
+			// What the next program in this process would otherwise take over from this one: the
+			// wizard's controller is made once, and the drive monitor is tied to this window.
 			Controller.DiskController = null;
+			Controller.DeviceSetupWizardController = null;
+			DiskController.DiskDriveMonitor = null;
 			AllowExit = true;
 			MainForm.Invoke(new MethodInvoker(Application.ExitThread));
 			ProgramThread.Join();
