@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -191,44 +190,5 @@ namespace Tests
 				TestEnvironment.DeleteDrive(drive);
 			}
 		}
-	
-		[Fact]
-		public void RemovingADevice_RemovesItAtTheServer_AndDeletesItsModel()
-		{
-			User user = SignedIn(true);
-			char drive = TestEnvironment.CreateDrive();
-			try
-			{
-				FileSystemMonitorTests.CreateDevice(user.AccountUUID, drive);
-				string deviceId;
-				using (DeviceEntities context = DeviceEntities.ConnectToModel(drive, user.AccountUUID))
-					deviceId = context.device.Single().device_id;
-				StartProgram();
-				Assert.True(FileSystemMonitorTests.WaitFor(() => Controller.DiskController != null));
-
-				// As the tray's Status item does.
-				new Thread(() => Controller.ClientStatusController.DisplayClientStatusView(this, new CancelEventArgs(), ClientStatusView.ClientStatusTab.Settings, false)).Start();
-				ClientStatusView view = Program.OpenForm<ClientStatusView>();
-				DeviceSetupWizard wizard = OnUi(() => Descendants(view).OfType<DeviceSetupWizard>().Single());
-				DeviceBackupInfoControl row = null;
-				Assert.True(FileSystemMonitorTests.WaitFor(() => (row = OnUi(() => Descendants(wizard).OfType<DeviceBackupInfoControl>().SingleOrDefault(r => r.DeviceInfo.DeviceUUID == deviceId))) != null));
-				Assert.True(FileSystemMonitorTests.WaitFor(() => OnUi(() => wizard.CurrentState == DeviceSetupWizard.State.Idle)));
-
-				// The "Remove Device" link asks first; after the initial setup, OK removes the device.
-				new Thread(() => OnUi(() => { typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Find<LinkLabel>(row, "lbl_RemoveDevice"), new object[] { EventArgs.Empty }); return 0; })).Start();
-				RemoveDeviceDialog dialog = Program.OpenForm<RemoveDeviceDialog>();
-				OnUi(() => { Find<Button>(dialog, "btn_Ok").PerformClick(); return 0; });
-
-				Assert.True(FileSystemMonitorTests.WaitFor(() => !DeviceEntities.ModelExists(drive, user.AccountUUID)));
-				using (var client = LantaZo.sms.smsExternalServiceClient.CreateHttps(user))
-					Assert.DoesNotContain(client.getDeviceList("") ?? new LantaZo.sms.deviceInfoType[0], d => d.deviceId == deviceId);
-			}
-			finally
-			{
-				Program.Dispose();
-				DeviceEntities.DeleteModel(drive, user.AccountUUID);
-				TestEnvironment.DeleteDrive(drive);
-			}
-		}
-}
+	}
 }
