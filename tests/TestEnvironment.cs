@@ -132,7 +132,7 @@ namespace Tests
 			});
 			ProgramThread.SetApartmentState(ApartmentState.STA);
 			ProgramThread.Start();
-			started.WaitOne();
+			Assert.True(started.WaitOne(30000), "The program did not start.");
 		}
 
 		public T OnUi<T>(Func<T> action)
@@ -195,7 +195,7 @@ namespace Tests
 				Thread.IsBackground = true;
 				Thread.SetApartmentState(ApartmentState.STA);
 				Thread.Start();
-				ready.WaitOne();
+				Assert.True(ready.WaitOne(30000), "The synchronization thread did not start.");
 			}
 		}
 	}
