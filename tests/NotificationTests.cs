@@ -28,6 +28,7 @@ namespace Tests
 		public readonly User User;
 		public readonly char Drive;
 		public readonly RunningProgram Program;
+		private readonly bool MadeRootDrive = !Directory.Exists("/:");
 
 		public RunningClient()
 		{
@@ -75,7 +76,9 @@ namespace Tests
 		{
 			Program.Dispose();
 			TestEnvironment.DeleteDrive(Drive);
-			Directory.Delete("/:", true);
+			DeviceEntities.DeleteModel('/', User.AccountUUID);
+			if (MadeRootDrive)
+				Directory.Delete("/:", true);
 		}
 	}
 

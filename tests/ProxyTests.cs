@@ -141,6 +141,27 @@ namespace Tests
         }
 
         [Fact]
+        public void UploadWithSleepSuppressed_IsCommitted()
+        {
+            string deviceId = NewDevice("Proxy-Awake");
+            bool cancel = false;
+            ioServiceClient.SuppressSleepMode = true;
+            try
+            {
+                using (var cancelEvent = new ManualResetEvent(false))
+                using (var io = ioServiceClient.CreateHttps())
+                {
+                    string transactionId = io.createTransaction(deviceId, "/awake.txt", DateTime.UtcNow, transactionType.FILE, "");
+                    Assert.NotNull(io.writeTransactionFromStream(deviceId, transactionId, new MemoryStream(new byte[100]), 4096, ref cancel, cancelEvent));
+                }
+            }
+            finally
+            {
+                ioServiceClient.SuppressSleepMode = false;
+            }
+        }
+
+        [Fact]
         public void MissingFileHasNoSignature()
         {
             string deviceId = NewDevice("Proxy-Missing");

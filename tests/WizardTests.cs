@@ -153,6 +153,34 @@ namespace Tests
 			Assert.Null(shipping.Last());
 		}
 
+		/// <summary>
+		/// True when the control lies whole inside each of its parents up to the page.
+		/// </summary>
+		private static bool LiesWithin(Control page, Control control)
+		{
+			for (Control c = control; c != page; c = c.Parent)
+			{
+				if (!c.Parent.ClientRectangle.Contains(c.Bounds))
+					return false;
+			}
+			return true;
+		}
+
+		[Fact]
+		public void DeviceRowButtons_AndBillingAndShippingFields_LieWithinTheirPages()
+		{
+			Wizard.CurrentPanel = DeviceSetupWizard.Panels.DeviceList;
+			Wizard.SetDeviceList(new List<DeviceInfoArgs> { new DeviceInfoArgs { DriveLetter = '/', DeviceName = "/:\\", DeviceType = PrivaTixDeviceType.WINDOWS_FIXED, DeviceStatus = PrivaTixDeviceStatus.Local, ShowBackupRules = true } });
+			DeviceInfoControl row = Rows().Single();
+			Assert.True(LiesWithin(Find<Control>(Wizard, "pnl_DeviceList"), Find<Control>(row, "btn_ChangeSettings")));
+			Assert.True(LiesWithin(Find<Control>(Wizard, "pnl_DeviceList"), Find<Control>(row, "lbl_RemoveDevice")));
+
+			BillingInfoControl billing = Find<BillingInfoControl>(Wizard, "ctl_EnterBillingInfo_BillingInfo");
+			foreach (string field in new[] { "input_Phone", "label12", "input_CardExpirationYear" })
+				Assert.True(LiesWithin(Find<Control>(Wizard, "pnl_EnterBillingInfo"), Find<Control>(billing, field)), field);
+			Assert.True(LiesWithin(Find<Control>(Wizard, "pnl_EnterShuttleInfo"), Find<Control>(Find<Control>(Wizard, "ctl_EnterShuttleInfo_Address"), "input_Phone")));
+		}
+
 		[Fact]
 		public void DecliningTheShuttleDrive_RaisesShuttleDriveSelectedWithCancel()
 		{

@@ -924,7 +924,7 @@ namespace BriroLix
             ClientEntities.WriteLogEntry(EventLogLevel.Verbose, "Path is '" + fileEvent.FullPath + "'");
             ClientEntities.WriteLogEntry(EventLogLevel.Verbose, "Event type is '" + fileEvent.ChangeType + "'");
 
-            string path = fileEvent.FullPath.Replace('/', '\\');
+            string path = fileEvent.FullPath.Substring(0, 2) + fileEvent.FullPath.Substring(2).Replace('/', '\\');
             int numChanges = 0;
 
             // Exclusion is checked on the raw path, before "\.\" is removed.
@@ -981,7 +981,7 @@ namespace BriroLix
                 // exist in our database, as might the source.
                 if (fileEvent.ChangeType == WatcherChangeTypes.Renamed)
                 {
-                    string oldPath = ((RenamedEventArgs)fileEvent).OldFullPath.Replace('/', '\\');
+                    string oldPath = ((RenamedEventArgs)fileEvent).OldFullPath.Substring(0, 2) + ((RenamedEventArgs)fileEvent).OldFullPath.Substring(2).Replace('/', '\\');
                     ClientEntities.WriteLogEntry(EventLogLevel.Verbose, "The event type is 'Renamed'; original path is '" + oldPath + "'", null, DeviceUUID);
 
                     // The old path's parent always needs to equal the new path's directory name.

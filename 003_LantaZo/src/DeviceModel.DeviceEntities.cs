@@ -290,7 +290,8 @@ namespace LantaZo
         public static DeviceEntities ConnectToModel(String deviceUuid, String accountUuid)
         {
             ClientEntities.WriteLogEntry(EventLogLevel.TRACE, "Device is '" + deviceUuid + "'");
-            for (char driveLetter = 'A'; driveLetter <= 'Z'; driveLetter++)
+            // The machine's drives (on a host without letters, "/"), then every drive letter.
+            foreach (char driveLetter in DriveInfo.GetDrives().Select(d => d.Name[0]).Union(Enumerable.Range('A', 26).Select(i => (char)i)))
             {
                 if (!ModelExists(driveLetter, accountUuid))
                     continue;

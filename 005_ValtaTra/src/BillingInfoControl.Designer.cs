@@ -223,6 +223,7 @@ namespace ValtaTra
             // 
             // input_Address
             // 
+            this.input_Address.AutoSize = true;
             this.input_Address.BackColor = System.Drawing.Color.Transparent;
             this.input_Address.Location = new System.Drawing.Point(0, 3);
             this.input_Address.Name = "input_Address";

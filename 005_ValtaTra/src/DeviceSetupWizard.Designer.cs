@@ -138,6 +138,7 @@ namespace ValtaTra
             this.pnl_DeviceList.Controls.Add(this.deviceInfoList);
             this.pnl_DeviceList.Dock = System.Windows.Forms.DockStyle.Fill;
             this.pnl_DeviceList.Name = "pnl_DeviceList";
+            this.pnl_DeviceList.Size = new System.Drawing.Size(570, 400);
             this.pnl_DeviceList.TabIndex = 1;
             // 
             // lbl_DeviceList_Header
@@ -161,6 +162,7 @@ namespace ValtaTra
             this.deviceInfoList.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
             | System.Windows.Forms.AnchorStyles.Left)
             | System.Windows.Forms.AnchorStyles.Right)));
+            this.deviceInfoList.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Inherit;
             this.deviceInfoList.Location = new System.Drawing.Point(0, 72);
             this.deviceInfoList.Name = "deviceInfoList";
             this.deviceInfoList.Size = new System.Drawing.Size(570, 328);
@@ -178,6 +180,7 @@ namespace ValtaTra
             this.pnl_AdvancedBackupRules.Controls.Add(this.pnl_AdvancedRuleSelection_Control);
             this.pnl_AdvancedBackupRules.Dock = System.Windows.Forms.DockStyle.Fill;
             this.pnl_AdvancedBackupRules.Name = "pnl_AdvancedBackupRules";
+            this.pnl_AdvancedBackupRules.Size = new System.Drawing.Size(570, 400);
             this.pnl_AdvancedBackupRules.TabIndex = 2;
             // 
             // lbl_AdvancedBackupRules_Header
@@ -221,6 +224,7 @@ namespace ValtaTra
             this.pnl_AdvancedRuleSelection_Control.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
             | System.Windows.Forms.AnchorStyles.Left)
             | System.Windows.Forms.AnchorStyles.Right)));
+            this.pnl_AdvancedRuleSelection_Control.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Inherit;
             this.pnl_AdvancedRuleSelection_Control.Location = new System.Drawing.Point(0, 92);
             this.pnl_AdvancedRuleSelection_Control.Name = "pnl_AdvancedRuleSelection_Control";
             this.pnl_AdvancedRuleSelection_Control.Size = new System.Drawing.Size(570, 308);
@@ -297,6 +301,7 @@ namespace ValtaTra
             // 
             // ctl_EnterBillingInfo_BillingInfo
             // 
+            this.ctl_EnterBillingInfo_BillingInfo.AutoSize = true;
             this.ctl_EnterBillingInfo_BillingInfo.Location = new System.Drawing.Point(3, 72);
             this.ctl_EnterBillingInfo_BillingInfo.Name = "ctl_EnterBillingInfo_BillingInfo";
             this.ctl_EnterBillingInfo_BillingInfo.Size = new System.Drawing.Size(548, 165);
@@ -331,6 +336,7 @@ namespace ValtaTra
             // ctl_EnterShuttleInfo_Address
             // 
             this.ctl_EnterShuttleInfo_Address.BackColor = System.Drawing.Color.Transparent;
+            this.ctl_EnterShuttleInfo_Address.AutoSize = true;
             this.ctl_EnterShuttleInfo_Address.Location = new System.Drawing.Point(3, 72);
             this.ctl_EnterShuttleInfo_Address.Name = "ctl_EnterShuttleInfo_Address";
             this.ctl_EnterShuttleInfo_Address.RequireAddressCityState = true;

@@ -420,7 +420,7 @@ namespace LantaZo.io {
                     try {
                         SetThreadExecutionState(ES_SYSTEM_REQUIRED);
                     }
-                    catch (System.DllNotFoundException ex) {
+                    catch (System.TypeLoadException ex) {
                         ClientEntities.WriteLogEntry(EventLogLevel.DEBUG, "Sleep mode can't be suppressed here.", ex, deviceId);
                     }
                 }
