@@ -166,8 +166,8 @@ namespace Tests
 			Controller.DeviceSetupWizardController = null;
 			DiskController.DiskDriveMonitor = null;
 			AllowExit = true;
-			MainForm.Invoke(new MethodInvoker(Application.ExitThread));
-			ProgramThread.Join();
+			MainForm.BeginInvoke(new MethodInvoker(Application.ExitThread));
+			Assert.True(ProgramThread.Join(30000), "The program did not end.");
 		}
 	}
 

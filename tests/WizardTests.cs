@@ -119,6 +119,19 @@ namespace Tests
 			Assert.Equal(new[] { "next", "cancel" }, failures);
 		}
 
+		/// <summary>
+		/// Enters a Visa card and a billing address with zip 12345, as a user would.
+		/// </summary>
+		internal static void EnterCard(BillingInfoControl billingControl)
+		{
+			Find<TextBox>(billingControl, "input_CardNumber").Text = "4111111111111111";
+			Find<TextBox>(billingControl, "input_CardCvv").Text = "123";
+			Find<ComboBox>(billingControl, "input_CardType").SelectedItem = "Visa";
+			Find<ComboBox>(billingControl, "input_CardExpirationMonth").SelectedItem = "7";
+			Find<ComboBox>(billingControl, "input_CardExpirationYear").SelectedItem = "2019";
+			Find<AddressControl>(billingControl, "input_Address").SetAddressInfo(new addressType { firstName = "Ann", lastName = "Lee", zip = "12345" });
+		}
+
 		[Fact]
 		public void BillingAndShippingPages_ReportTheEnteredInfo_OrNullWhenIncomplete()
 		{
@@ -126,12 +139,7 @@ namespace Tests
 			Wizard.BillingInfo_Changed += (s, e) => billing.Add(e.NewBillingInfo);
 			Wizard.CurrentPanel = DeviceSetupWizard.Panels.EnterBillingInfo;
 			BillingInfoControl billingControl = Find<BillingInfoControl>(Wizard, "ctl_EnterBillingInfo_BillingInfo");
-			Find<TextBox>(billingControl, "input_CardNumber").Text = "4111111111111111";
-			Find<TextBox>(billingControl, "input_CardCvv").Text = "123";
-			Find<ComboBox>(billingControl, "input_CardType").SelectedItem = "Visa";
-			Find<ComboBox>(billingControl, "input_CardExpirationMonth").SelectedItem = "7";
-			Find<ComboBox>(billingControl, "input_CardExpirationYear").SelectedItem = "2019";
-			Find<AddressControl>(billingControl, "input_Address").SetAddressInfo(new addressType { firstName = "Ann", lastName = "Lee", zip = "12345" });
+			EnterCard(billingControl);
 			billingInfoType entered = billing.Last();
 			Assert.Equal("4111111111111111", entered.creditCardInfo.ccnum);
 			Assert.Equal(creditCardType.Visa, entered.creditCardInfo.type);
