@@ -190,7 +190,10 @@ namespace Tests
 				Thread = new Thread(() =>
 				{
 					new WindowsFormsSynchronizationContext().Post(_ => ready.Set(), null);
-					Application.Run();
+					// Now and then a quit that a program's end posts reaches this thread and ends
+					// Run; the posts still wait in its queue, so it pumps on.
+					while (true)
+						Application.Run();
 				});
 				Thread.IsBackground = true;
 				Thread.SetApartmentState(ApartmentState.STA);
