@@ -190,8 +190,8 @@ namespace Tests
 				Thread = new Thread(() =>
 				{
 					new WindowsFormsSynchronizationContext().Post(_ => ready.Set(), null);
-					// Now and then a quit that a program's end posts reaches this thread and ends
-					// Run; the posts still wait in its queue, so it pumps on.
+					// Run has been seen to return here now and then after other tests' programs
+					// ended; the posts still wait in this thread's queue, so it pumps on.
 					while (true)
 						Application.Run();
 				});

@@ -335,8 +335,8 @@ namespace ValtaTra
             // 
             // ctl_EnterShuttleInfo_Address
             // 
-            this.ctl_EnterShuttleInfo_Address.BackColor = System.Drawing.Color.Transparent;
             this.ctl_EnterShuttleInfo_Address.AutoSize = true;
+            this.ctl_EnterShuttleInfo_Address.BackColor = System.Drawing.Color.Transparent;
             this.ctl_EnterShuttleInfo_Address.Location = new System.Drawing.Point(3, 72);
             this.ctl_EnterShuttleInfo_Address.Name = "ctl_EnterShuttleInfo_Address";
             this.ctl_EnterShuttleInfo_Address.RequireAddressCityState = true;
