@@ -50,7 +50,7 @@ namespace Tests
 			Program = new RunningProgram();
 			Assert.True(FileSystemMonitorTests.WaitFor(() => Controller.DeviceNotificationController != null));
 			// Start runs on the UI thread: after this call the controllers are subscribed.
-			Controller.ui.Invoke(new MethodInvoker(delegate { }));
+			Program.OnUi(() => 0);
 
 			TestEnvironment.Admin("{\"action\": \"message\", \"email\": \"" + TestEnvironment.Email + "\", \"message\": {\"url\": \"about:blank\", \"title\": \"Backup news\", \"displayStyle\": \"none\", \"windowPositioning\": \"center\", \"windowWidth\": 300, \"windowHeight\": 200}}");
 			typeof(ClientStatusController).GetMethod("ClientMetricsTimer_Tick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Controller.ClientStatusController, new object[] { null, EventArgs.Empty });
@@ -69,7 +69,7 @@ namespace Tests
 			Assert.True(FileSystemMonitorTests.WaitFor(() => View != null));
 			WebBrowser browser = (WebBrowser)typeof(ClientNotificationView).GetField("Browser", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(View);
 			MethodInfo onNavigating = typeof(WebBrowser).GetMethod("OnNavigating", BindingFlags.NonPublic | BindingFlags.Instance);
-			View.Invoke(new MethodInvoker(() => onNavigating.Invoke(browser, new object[] { new WebBrowserNavigatingEventArgs(new Uri(url), "") })));
+			Program.OnUi(() => onNavigating.Invoke(browser, new object[] { new WebBrowserNavigatingEventArgs(new Uri(url), "") }));
 		}
 
 		public void Dispose()
@@ -110,7 +110,7 @@ namespace Tests
 			Assert.Equal(120, sent["interval"]);
 			Assert.Contains((string)sent["computer_state"], Enum.GetNames(typeof(ComputerState)));
 
-			Assert.True(FileSystemMonitorTests.WaitFor(() => Client.View != null && (string)Client.View.Invoke(new Func<string>(() => Client.View.Text)) == "Backup news"));
+			Assert.True(FileSystemMonitorTests.WaitFor(() => Client.View != null && Client.Program.OnUi(() => Client.View.Text) == "Backup news"));
 		}
 
 		[Fact]

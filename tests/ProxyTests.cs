@@ -61,6 +61,39 @@ namespace Tests
             }
         }
 
+        /// <summary>
+        /// The status window and the wizard call the service on the UI thread and wait there for the
+        /// answer: no part of the call may need that thread meanwhile. Seen with kept-alive
+        /// connections, which hand the call back to the waiting thread now and then.
+        /// </summary>
+        [Fact]
+        public void CallsFromAUiThread_GetTheirAnswers()
+        {
+            var user = SignIn();
+            int answered = 0;
+            Exception failure = null;
+            Thread ui = new Thread(() =>
+            {
+                UiThreadContext.Install();
+                try
+                {
+                    for (int i = 0; i < 50; i++)
+                        using (var service = smsExternalServiceClient.CreateHttps(user, TimeSpan.FromSeconds(5)))
+                            if (service.getAccountInfo("").email == TestEnvironment.Email)
+                                answered++;
+                }
+                catch (Exception e)
+                {
+                    failure = e;
+                }
+            });
+            ui.SetApartmentState(ApartmentState.STA);
+            ui.Start();
+            Assert.True(ui.Join(60000));
+            Assert.Null(failure);
+            Assert.Equal(50, answered);
+        }
+
         [Fact]
         public void WrongPasswordIsRefused()
         {

@@ -6,7 +6,7 @@ using Tab = ValtaTra.ClientStatusView.ClientStatusTab;
 
 namespace Tests
 {
-	[Collection("Views")]
+	[Collection("Views"), UiThread]
 	public class StatusViewTests
 	{
 		[Fact]

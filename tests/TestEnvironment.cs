@@ -2,12 +2,14 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using LantaZo;
 using LantaZo.sms;
 using PrideDex;
 using Xunit;
+using Xunit.Sdk;
 
 // Windows of different test classes on Mono's one X connection interfere when run side by side.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -110,6 +112,8 @@ namespace Tests
 		public Form MainForm;
 		public volatile bool ExitRequested;
 		private volatile bool AllowExit;
+		private string Blocked;
+		private UiThreadContext Context;
 		private readonly Thread ProgramThread;
 
 		public RunningProgram()
@@ -119,6 +123,7 @@ namespace Tests
 			var started = new ManualResetEvent(false);
 			ProgramThread = new Thread(() =>
 			{
+				Context = UiThreadContext.Install();
 				Form exitGuard = new Form { ShowInTaskbar = false };
 				exitGuard.FormClosing += (o, e) =>
 				{
@@ -135,9 +140,17 @@ namespace Tests
 			Assert.True(started.WaitOne(30000), "The program did not start.");
 		}
 
+		/// <summary>
+		/// Runs the action on the program's UI thread. Its answer is waited for a minute at most, so
+		/// that a modal dialog or a call that doesn't return fails the test instead of the run.
+		/// </summary>
 		public T OnUi<T>(Func<T> action)
 		{
-			return (T)MainForm.Invoke(action);
+			IAsyncResult result = MainForm.BeginInvoke(action);
+			if (!result.AsyncWaitHandle.WaitOne(60000))
+				Blocked = "The program's UI thread did not run the test's action within a minute: it is blocked in a modal dialog or a call.";
+			Assert.True(Blocked == null, Blocked);
+			return (T)MainForm.EndInvoke(result);
 		}
 
 		/// <summary>
@@ -166,50 +179,89 @@ namespace Tests
 			Controller.DeviceSetupWizardController = null;
 			DiskController.DiskDriveMonitor = null;
 			AllowExit = true;
-			MainForm.BeginInvoke(new MethodInvoker(Application.ExitThread));
-			Assert.True(ProgramThread.Join(30000), "The program did not end.");
+			// A modal dialog's loop takes an exit as its own, so one is sent for each loop still open.
+			for (int i = 0; i < 60 && ProgramThread.IsAlive; i++)
+			{
+				Context.Post(_ => Application.ExitThread(), null);
+				ProgramThread.Join(500);
+			}
+			Assert.False(ProgramThread.IsAlive, Blocked ?? "The program did not end.");
 		}
 	}
 
 	/// <summary>
-	/// Mono's WindowsFormsSynchronizationContext posts through one control, made on the thread that
-	/// first uses it. Were that a test's program thread, posts (BackgroundWorker completions among
-	/// them) would stop once it ends, so a thread that pumps for the whole run makes it first.
+	/// Mono's WindowsFormsSynchronizationContext posts the work of every thread (BackgroundWorker
+	/// completions among it) through one control, made on the thread that makes the first control,
+	/// and every new control installs it on its thread; on .NET a context posts to the UI thread it
+	/// was made on. The tests run UI on several threads, each program's and the views tests', so the
+	/// collections' fixture turns Mono's off before the first control is made, and each UI thread
+	/// installs a context of its own (Install). Otherwise one blocked or ended UI thread holds up
+	/// the others' completions, and those run on a thread that doesn't own their windows. Copies,
+	/// which callbacks flowing from the thread run under, stay plain ones, as Mono's are.
 	/// </summary>
-	public class SynchronizationThread
+	public sealed class UiThreadContext : SynchronizationContext
 	{
-		private static Thread Thread;
+		private readonly Control Target = new Control();
 
-		public SynchronizationThread()
+		private UiThreadContext()
 		{
-			lock (typeof(SynchronizationThread))
-			{
-				if (Thread != null)
-					return;
-				var ready = new ManualResetEvent(false);
-				Thread = new Thread(() =>
-				{
-					new WindowsFormsSynchronizationContext().Post(_ => ready.Set(), null);
-					// Run has been seen to return here now and then after other tests' programs
-					// ended; the posts still wait in this thread's queue, so it pumps on.
-					while (true)
-						Application.Run();
-				});
-				Thread.IsBackground = true;
-				Thread.SetApartmentState(ApartmentState.STA);
-				Thread.Start();
-				Assert.True(ready.WaitOne(30000), "The synchronization thread did not start.");
-			}
+			Target.CreateControl();
+		}
+
+		public static UiThreadContext Install()
+		{
+			UiThreadContext context = new UiThreadContext();
+			SetSynchronizationContext(context);
+			return context;
+		}
+
+		public override void Post(SendOrPostCallback d, object state)
+		{
+			Target.BeginInvoke(d, state);
+		}
+
+		public override void Send(SendOrPostCallback d, object state)
+		{
+			Target.Invoke(d, state);
+		}
+	}
+
+	/// <summary>
+	/// The test's thread, from xunit's pool, is a UI thread while the test runs: what it posts comes
+	/// back to it while it pumps. The context is taken off afterwards, since work that later runs on
+	/// that thread would post to it and wait.
+	/// </summary>
+	public sealed class UiThreadAttribute : BeforeAfterTestAttribute
+	{
+		public override void Before(MethodInfo methodUnderTest)
+		{
+			UiThreadContext.Install();
+		}
+
+		public override void After(MethodInfo methodUnderTest)
+		{
+			SynchronizationContext.SetSynchronizationContext(null);
+		}
+	}
+
+	/// <summary>
+	/// Made before the first test of a collection runs: no control installs Mono's shared context.
+	/// </summary>
+	public class NoSharedSynchronizationContext
+	{
+		public NoSharedSynchronizationContext()
+		{
+			WindowsFormsSynchronizationContext.AutoInstall = false;
 		}
 	}
 
 	[CollectionDefinition(TestEnvironment.Database)]
-	public class DatabaseCollection : ICollectionFixture<SynchronizationThread>
+	public class DatabaseCollection : ICollectionFixture<NoSharedSynchronizationContext>
 	{
 	}
 
 	[CollectionDefinition("Views")]
-	public class ViewsCollection : ICollectionFixture<SynchronizationThread>
+	public class ViewsCollection : ICollectionFixture<NoSharedSynchronizationContext>
 	{
 	}
 }

@@ -13,7 +13,7 @@ using Xunit;
 
 namespace Tests
 {
-	[Collection("Views")]
+	[Collection("Views"), UiThread]
 	public class ViewsTests : IDisposable
 	{
 		private readonly UserInterface UI = new UserInterface(true);

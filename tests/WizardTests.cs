@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Tests
 {
-	[Collection("Views")]
+	[Collection("Views"), UiThread]
 	public class WizardTests : IDisposable
 	{
 		private readonly ClientStatusView View;

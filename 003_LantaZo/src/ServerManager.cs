@@ -68,6 +68,10 @@ namespace LantaZo
             CustomBinding b = ServerManager.CreateGzipBinding(new HttpsTransportBindingElement()
             {
                 RequireClientCertificate = requireClientCertificate,
+                // Each call on a connection of its own: on Mono a call that is handed a kept-alive
+                // connection at once may leave the rest of its work to the calling thread's
+                // synchronization context, which a UI thread waiting for the answer never runs.
+                KeepAliveEnabled = false,
                 MaxReceivedMessageSize = 67108864
             }, "GzipHttpsBinding", SendTimeout);
             
