@@ -114,6 +114,7 @@ namespace Tests
 		private volatile bool AllowExit;
 		private string Blocked;
 		private UiThreadContext Context;
+		private ApplicationContext Loop;
 		private readonly Thread ProgramThread;
 
 		public RunningProgram()
@@ -132,8 +133,11 @@ namespace Tests
 				};
 				exitGuard.Show();
 				MainForm = new Controller().Initialize();
+				Loop = new ApplicationContext(MainForm);
 				started.Set();
-				Application.Run(MainForm);
+				Application.Run(Loop);
+				foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => !f.InvokeRequired).ToList())
+					form.Dispose();
 			});
 			ProgramThread.SetApartmentState(ApartmentState.STA);
 			ProgramThread.Start();
@@ -179,10 +183,17 @@ namespace Tests
 			Controller.DeviceSetupWizardController = null;
 			DiskController.DiskDriveMonitor = null;
 			AllowExit = true;
-			// A modal dialog's loop takes an exit as its own, so one is sent for each loop still open.
+			// The program's loop is ended while its window is there: Mono drops a quit sent to a
+			// window that is gone, as after Application.ExitThread. Open dialogs are closed first;
+			// their loops end before the program's does.
 			for (int i = 0; i < 60 && ProgramThread.IsAlive; i++)
 			{
-				Context.Post(_ => Application.ExitThread(), null);
+				Context.Post(_ =>
+				{
+					foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f.Modal && !f.InvokeRequired).ToList())
+						dialog.Close();
+					Loop.ExitThread();
+				}, null);
 				ProgramThread.Join(500);
 			}
 			Assert.False(ProgramThread.IsAlive, Blocked ?? "The program did not end.");
