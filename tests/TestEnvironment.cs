@@ -230,11 +230,6 @@ namespace Tests
 		{
 			Target.BeginInvoke(d, state);
 		}
-
-		public override void Send(SendOrPostCallback d, object state)
-		{
-			Target.Invoke(d, state);
-		}
 	}
 
 	/// <summary>
