@@ -171,6 +171,16 @@ namespace Tests
 		{
 			if (!ProgramThread.IsAlive)
 				return;
+			// The program's drive scan goes on after the program, into the next test's: its handlers
+			// are taken off the drive monitor, and one still showing a drive in the wizard is waited
+			// for while the program's window is there to show it (else it waits on it for ever,
+			// holding the wizards' device list).
+			if (DiskController.DiskDriveMonitor != null)
+				foreach (FieldInfo handlers in typeof(BriroLix.DiskDriveMonitor).GetFields(BindingFlags.NonPublic | BindingFlags.Instance).Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType)))
+					handlers.SetValue(DiskController.DiskDriveMonitor, null);
+			object deviceListLock = typeof(DeviceSetupWizardController).GetField("DeviceListLock", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+			Assert.True(Monitor.TryEnter(deviceListLock, 60000), "A drive was still being shown in the wizard after a minute.");
+			Monitor.Exit(deviceListLock);
 			if (Controller.ClientNotificationController != null)
 				smsExternalServiceClient.ClientNotificationReceived -= Controller.ClientNotificationController.ClientNotificationEvent;
 			if (Controller.DeviceNotificationController != null)
