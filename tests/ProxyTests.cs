@@ -63,8 +63,9 @@ namespace Tests
 
         /// <summary>
         /// The status window and the wizard call the service on the UI thread and wait there for the
-        /// answer: no part of the call may need that thread meanwhile. Seen with kept-alive
-        /// connections, which hand the call back to the waiting thread now and then.
+        /// answer: no part of the call may need that thread meanwhile (Mono's web requests post
+        /// their rest to the calling thread's context now and then), and the thread keeps its
+        /// context afterwards.
         /// </summary>
         [Fact]
         public void CallsFromAUiThread_GetTheirAnswers()
@@ -72,15 +73,17 @@ namespace Tests
             var user = SignIn();
             int answered = 0;
             Exception failure = null;
+            bool keptItsContext = false;
             Thread ui = new Thread(() =>
             {
-                UiThreadContext.Install();
+                UiThreadContext context = UiThreadContext.Install();
                 try
                 {
                     for (int i = 0; i < 50; i++)
                         using (var service = smsExternalServiceClient.CreateHttps(user, TimeSpan.FromSeconds(5)))
                             if (service.getAccountInfo("").email == TestEnvironment.Email)
                                 answered++;
+                    keptItsContext = SynchronizationContext.Current == context;
                 }
                 catch (Exception e)
                 {
@@ -92,6 +95,7 @@ namespace Tests
             Assert.True(ui.Join(60000));
             Assert.Null(failure);
             Assert.Equal(50, answered);
+            Assert.True(keptItsContext);
         }
 
         [Fact]

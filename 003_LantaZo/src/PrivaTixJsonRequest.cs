@@ -26,7 +26,8 @@ namespace LantaZo
     {
         /// <summary>
         /// Sends the body as JSON (POST) or, without a body, asks with GET, and returns the decoded
-        /// reply. With useCert the current user's client certificate goes along.
+        /// reply. With useCert the current user's client certificate goes along. The request is
+        /// made with no synchronization context set, as every call to the service is.
         /// </summary>
         /// <param name="url">Address including the mode and its parameters.</param>
         /// <param name="body">Object to send, or null.</param>
@@ -45,23 +46,26 @@ namespace LantaZo
             {
                 webRequest.ClientCertificates.Add(new X509Certificate2(User.GetCurrent().Certificate, "", X509KeyStorageFlags.DefaultKeySet));
             }
-            if (body != null)
+            return ServerManager.WithoutSynchronizationContext(() =>
             {
-                byte[] data = Encoding.UTF8.GetBytes(serializer.Serialize(body));
-                webRequest.Method = "POST";
-                webRequest.ContentType = "application/json; charset=utf-8";
-                webRequest.ContentLength = data.Length;
-                using (Stream requestStream = webRequest.GetRequestStream())
+                if (body != null)
                 {
-                    requestStream.Write(data, 0, data.Length);
+                    byte[] data = Encoding.UTF8.GetBytes(serializer.Serialize(body));
+                    webRequest.Method = "POST";
+                    webRequest.ContentType = "application/json; charset=utf-8";
+                    webRequest.ContentLength = data.Length;
+                    using (Stream requestStream = webRequest.GetRequestStream())
+                    {
+                        requestStream.Write(data, 0, data.Length);
+                    }
                 }
-            }
 
-            using (WebResponse response = webRequest.GetResponse())
-            using (var reader = new StreamReader(response.GetResponseStream(), Encoding.UTF8))
-            {
-                return serializer.Deserialize<PrivaTixJsonResponse<T>>(reader.ReadToEnd());
-            }
+                using (WebResponse response = webRequest.GetResponse())
+                using (var reader = new StreamReader(response.GetResponseStream(), Encoding.UTF8))
+                {
+                    return serializer.Deserialize<PrivaTixJsonResponse<T>>(reader.ReadToEnd());
+                }
+            });
         }
     }
 }

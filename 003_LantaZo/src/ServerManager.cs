@@ -45,6 +45,26 @@ namespace LantaZo
         }
 
         /// <summary>
+        /// Makes a call to the service with no synchronization context set and puts the thread's
+        /// context back afterwards, whatever the call's outcome. Mono's web requests await without
+        /// ConfigureAwait(false): on a UI thread they would post the rest of the call to that
+        /// thread's context, which never runs it while the thread waits for the answer.
+        /// </summary>
+        internal static T WithoutSynchronizationContext<T>(Func<T> call)
+        {
+            System.Threading.SynchronizationContext context = System.Threading.SynchronizationContext.Current;
+            System.Threading.SynchronizationContext.SetSynchronizationContext(null);
+            try
+            {
+                return call();
+            }
+            finally
+            {
+                System.Threading.SynchronizationContext.SetSynchronizationContext(context);
+            }
+        }
+
+        /// <summary>
         /// Plain HTTP variant; messages up to 67108864 bytes (64 MiB) can be received before WCF
         /// rejects them.
         /// </summary>
@@ -68,10 +88,6 @@ namespace LantaZo
             CustomBinding b = ServerManager.CreateGzipBinding(new HttpsTransportBindingElement()
             {
                 RequireClientCertificate = requireClientCertificate,
-                // Each call on a connection of its own: on Mono a call that is handed a kept-alive
-                // connection at once may leave the rest of its work to the calling thread's
-                // synchronization context, which a UI thread waiting for the answer never runs.
-                KeepAliveEnabled = false,
                 MaxReceivedMessageSize = 67108864
             }, "GzipHttpsBinding", SendTimeout);
             
@@ -80,13 +96,15 @@ namespace LantaZo
 
         /// <summary>
         /// Element order matters to WCF: the message encoder must come before the transport, which
-        /// must be last in the binding.
+        /// must be last in the binding. Every request goes through the first element, which makes
+        /// it with no synchronization context set.
         /// </summary>
         internal static CustomBinding CreateGzipBinding(TransportBindingElement transport, string bindingName, TimeSpan SendTimeout)
         {
             ClientEntities.WriteLogEntry(EventLogLevel.TRACE, "");
             ICollection<BindingElement> bindingElements = new List<BindingElement>()
             {
+                new NoSynchronizationContextBindingElement(),
                 new GZipMessageEncodingBindingElement(new TextMessageEncodingBindingElement(MessageVersion.Soap11, Encoding.UTF8)),
                 transport
             };
