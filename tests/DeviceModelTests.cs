@@ -1,7 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using LantaZo;
+using ValtaTra;
 using Xunit;
 
 namespace Tests
@@ -87,6 +90,27 @@ namespace Tests
 				// The included root gets its folder entry, so the scan reaches it.
 				Assert.True(LantaZo.file.GetFromAbsolutePath(Drive + ":\\Docs", context, false).is_folder);
 			}
+		}
+
+		[Fact]
+		public void BackupRules_CountOnlyTheIncludedFolders_AndUncheckAllClearsEveryRoot()
+		{
+			// Sizes from the device's model; the rules now include /Docs alone, so /Pics adds nothing.
+			var view = new BackupRuleSelectionControl();
+			var rules = new PrideDex.BackupRuleSelectionController(view);
+			decimal size = -1;
+			rules.BackupSelectionChanged += (s, e) => size = e.Size;
+			var cache = new BriroLix.CacheEntriesCollection(new Dictionary<string, decimal?> { { Drive + ":\\Docs", 5M }, { Drive + ":\\Pics", 7M } });
+			rules.Initialize(Drive, new[] { new LantaZo.sms.fscr { backupRoot = "/Docs", pathFilter = "^/.*" } }, cache);
+			rules.StopFolderSizeCalculation();
+			Assert.Equal(5M, size);
+
+			var tree = new CustomTreeView();
+			TreeNode[] roots = { tree.Nodes.Add("E:"), tree.Nodes.Add("F:") };
+			foreach (TreeNode root in roots)
+				tree.SetNodeState(root, new CustomTreeView.NodeState(root) { CheckState = CustomTreeView.NodeCheckState.Included });
+			tree.UncheckAll();
+			Assert.All(roots, root => Assert.Equal(CustomTreeView.NodeCheckState.NotIncluded, tree.GetNodeState(root).CheckState));
 		}
 	}
 }

@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Threading;
+using System.Windows.Forms;
 using BriroLix;
 using LantaZo;
 using Xunit;
@@ -74,6 +76,30 @@ namespace Tests
 		{
 			using (DeviceEntities context = DeviceEntities.ConnectToModel(Drive, Account))
 				return context.eventjournal.Include("file").ToList().Select(ej => Tuple.Create(ej.event_type, ej.path, ej.file.name_long)).ToList();
+		}
+
+		[Fact]
+		public void DriveMonitor_ReportsEachVolumeOfOneRemoval()
+		{
+			// One message may carry several volumes, a bit of the unit mask each: E and G here.
+			var monitor = new DiskDriveMonitor(IntPtr.Zero);
+			var removed = new System.Collections.Concurrent.ConcurrentBag<char>();
+			monitor.VolumeRemoved += (s, e) => removed.Add(e.DriveLetter);
+			var volume = new Win32.User32.DEV_BROADCAST_VOLUME { dbcv_size = Marshal.SizeOf(typeof(Win32.User32.DEV_BROADCAST_VOLUME)), dbcv_devicetype = (int)Win32.User32.EDeviceType.DbtVolume, dbcv_unitmask = (1 << 4) | (1 << 6) };
+			IntPtr buffer = Marshal.AllocHGlobal(volume.dbcv_size);
+			try
+			{
+				Marshal.StructureToPtr(volume, buffer, false);
+				Message message = Message.Create(IntPtr.Zero, Win32.User32.Constants.WM_DEVICECHANGE, (IntPtr)(int)Win32.User32.EDeviceEvent.DbtDeviceRemoveComplete, buffer);
+				bool handled = false;
+				monitor.WndProc(this, ref message, ref handled);
+			}
+			finally
+			{
+				Marshal.FreeHGlobal(buffer);
+			}
+			Assert.True(WaitFor(() => removed.Count == 2, 10));
+			Assert.Equal(new[] { 'E', 'G' }, removed.OrderBy(c => c));
 		}
 
 		[Fact]

@@ -166,6 +166,14 @@ namespace Tests
 			tray.BalloonTipShown += counter;
 			try
 			{
+				// A file the stand-in doesn't have: the failed download is reported and nothing is installed.
+				Client.ClickLink("privatix:auto-update?file=Missing-Update.exe");
+				// "A software update will now be downloaded.", "The download failed or was cancelled."
+				Assert.True(FileSystemMonitorTests.WaitFor(() => Client.Program.OnUi(() => balloons) >= 2));
+				Assert.Equal(2, Client.Program.OnUi(() => balloons));
+				Assert.False(Client.Program.ExitRequested);
+				Client.Program.OnUi(() => balloons = 0);
+
 				Client.ClickLink("privatix:auto-update?file=PrivaTix-Update.exe");
 
 				// "A software update will now be downloaded.", "... (n% complete)", "Installing update"

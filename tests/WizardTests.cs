@@ -66,8 +66,10 @@ namespace Tests
 
 			Wizard.RefreshDevice(new DeviceInfoArgs { DriveLetter = 'F', DeviceName = "F:\\", DeviceType = PrivaTixDeviceType.WINDOWS_REMOVABLE, DeviceStatus = PrivaTixDeviceStatus.Unmonitored, ShowBackupRules = true });
 			Assert.Equal(3, Rows().Count);
+			DeviceInfoControl removed = Rows().Single(r => r.DeviceInfo == remote);
 			Wizard.RemoveDevice(remote);
 			Assert.DoesNotContain(Rows(), r => r.DeviceInfo == remote);
+			Assert.True(removed.IsDisposed);
 			Assert.Equal(2, Rows().Count);
 
 			// The handler runs on a worker; its failure comes back through Error once the worker is done.
@@ -81,6 +83,15 @@ namespace Tests
 			Assert.Same(row, sender);
 			Assert.Equal("settings", failure.Message);
 			Assert.Equal(PrivaTixDeviceStatus.New, drive.NewDeviceStatus);
+
+			// Reset drops the pending selection and keeps the saved one; a new list disposes the old rows.
+			drive.DeviceSelectedByteCount = 5;
+			drive.NewDeviceSelectedByteCount = 7;
+			Wizard.ResetDevices();
+			Assert.Equal(5M, drive.DeviceSelectedByteCount);
+			Assert.Null(drive.NewDeviceSelectedByteCount);
+			Wizard.SetDeviceList(new List<DeviceInfoArgs> { drive });
+			Assert.True(row.IsDisposed);
 		}
 
 		[Fact]

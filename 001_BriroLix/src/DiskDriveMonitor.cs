@@ -184,9 +184,13 @@ namespace BriroLix
                     {
                         // Encapsulate volume information
                         Win32.User32.DEV_BROADCAST_VOLUME volume = (Win32.User32.DEV_BROADCAST_VOLUME)Marshal.PtrToStructure(m.LParam, typeof(Win32.User32.DEV_BROADCAST_VOLUME));
-                        char drive_letter = DriveMaskToLetter(volume.dbcv_unitmask);
+                        // One message may carry several volumes: each set bit of the mask is one.
+                        for (int mask = volume.dbcv_unitmask; mask != 0; mask &= mask - 1)
+                        {
+                            char drive_letter = DriveMaskToLetter(mask & -mask);
 
-                        DiskDriveMonitor_VolumeArrived_Start(drive_letter);
+                            DiskDriveMonitor_VolumeArrived_Start(drive_letter);
+                        }
 
                         return;
                     }
@@ -257,21 +261,24 @@ namespace BriroLix
                     {
                         // Encapsulate volume information
                         Win32.User32.DEV_BROADCAST_VOLUME volume = (Win32.User32.DEV_BROADCAST_VOLUME)Marshal.PtrToStructure(m.LParam, typeof(Win32.User32.DEV_BROADCAST_VOLUME));
-                        char drive_letter = DriveMaskToLetter(volume.dbcv_unitmask);
-
-                        lock (DriveHandles)
+                        for (int mask = volume.dbcv_unitmask; mask != 0; mask &= mask - 1)
                         {
-                            // The handle may already have been removed during query-remove;
-                            // checking first avoids a second dispose for the same letter.
-                            if (DriveHandles.ContainsKey(drive_letter))
-                            {
-                                RemoveDrive(DriveHandles[drive_letter]);
-                            }
-                        }
+                            char drive_letter = DriveMaskToLetter(mask & -mask);
 
-                        // VolumeRemoved fires even for drives that never had a handle, for
-                        // instance fixed internal disks.
-                        DiskDriveMonitor_VolumeRemoved_Start(drive_letter);
+                            lock (DriveHandles)
+                            {
+                                // The handle may already have been removed during query-remove;
+                                // checking first avoids a second dispose for the same letter.
+                                if (DriveHandles.ContainsKey(drive_letter))
+                                {
+                                    RemoveDrive(DriveHandles[drive_letter]);
+                                }
+                            }
+
+                            // VolumeRemoved fires even for drives that never had a handle, for
+                            // instance fixed internal disks.
+                            DiskDriveMonitor_VolumeRemoved_Start(drive_letter);
+                        }
 
                         return;
                     }
@@ -322,10 +329,8 @@ namespace BriroLix
                 eventargs.DriveLetter = driveLetter;
                 eventargs.DeviceType = DiskManager.DriveLetterToDeviceType(driveLetter);
                 handler(this, eventargs);
-                // DisconnectModelComplete runs only when a handler is attached, so with no
-                // subscribers a pending disconnect set during query-remove stays pending.
-                DeviceEntities.DisconnectModelComplete(driveLetter);
             }
+            DeviceEntities.DisconnectModelComplete(driveLetter);
             return;
         }
 
@@ -398,9 +403,9 @@ namespace BriroLix
                 }
                 catch (Exception ex)
                 {
-                    // When the query fails, the retrieved list stays empty, so every known device
-                    // is reported removed and the list is cleared.
+                    // When the query fails, the known devices are kept until a scan succeeds.
                     ClientEntities.WriteLogEntry(EventLogLevel.Exception, "While attempting to retrieve device list via WMI", ex);
+                    return;
                 }
 
                 // Remove

@@ -138,7 +138,7 @@ namespace BriroLix
             bool result = false;
             try
             {
-                ManagementObject mo = new ManagementObject("Win32_DiskDrive.DeviceID='" + DevicePath + "'");
+                ManagementObject mo = new ManagementObject("Win32_DiskDrive.DeviceID='" + DevicePath.Replace("\\", "\\\\") + "'");
 
                 // Partitions is compared as text, so only an exact 0 counts as having none.
                 if (mo["Partitions"] != null && mo["Partitions"].ToString() != "0")
@@ -160,7 +160,7 @@ namespace BriroLix
             List<char> result = new List<char>();
             try
             {
-                ManagementObject mo = new ManagementObject("Win32_DiskDrive.DeviceID='" + DevicePath + "'");
+                ManagementObject mo = new ManagementObject("Win32_DiskDrive.DeviceID='" + DevicePath.Replace("\\", "\\\\") + "'");
                 if (mo["DeviceID"].ToString() == DevicePath)
                 {
                     foreach (ManagementObject partition in mo.GetRelated("Win32_DiskPartition"))

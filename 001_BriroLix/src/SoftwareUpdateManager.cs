@@ -83,6 +83,11 @@ namespace BriroLix
             catch (Exception e)
             {
                 ClientEntities.WriteLogEntry(EventLogLevel.Type_Error, "Error initiating download of automatic upgrade setup package.", e);
+
+                if (DownloadCompleted != null)
+                {
+                    DownloadCompleted(this, new AsyncCompletedEventArgs(e, false, null));
+                }
             }
         }
         #endregion
@@ -100,6 +105,7 @@ namespace BriroLix
         private void WebClient_DownloadFileCompleted(object sender, System.ComponentModel.AsyncCompletedEventArgs e)
         {
             ClientEntities.WriteLogEntry(EventLogLevel.Type_Entering, "");
+            ((WebClient)sender).Dispose();
 
             if (DownloadCompleted != null)
             {

@@ -116,6 +116,9 @@ namespace PrideDex {
             int notifyCounter = 0;
             foreach (string path in NodeSizeMap.Paths) {
                 if (NodeSizeMap[path] != null) {
+                    // A folder measured only because a child is included adds nothing.
+                    if (!IsNodeIncluded(path))
+                        continue;
                     NodeSelectionMap[path] = true;
                     CurrentSelectionSize += NodeSizeMap[path].Value;
                     // Raises the event on every 21st cached path so the total updates as it grows
@@ -241,10 +244,9 @@ namespace PrideDex {
                 if (!NodeSelectionMap.ContainsKey(absolutePath))
                     NodeSelectionMap[absolutePath] = false;
 
-                // If it is now included but wasn't before, add to size
-                if (included && !NodeSelectionMap[absolutePath]) {
-                    // Safe to dereference because a node reaching here with included true has had
-                    // its size computed by the check above.
+                // If it is now included but wasn't before, add to size. UncheckAll may have
+                // dropped the size since the check above; then the node is queued again if needed.
+                if (included && !NodeSelectionMap[absolutePath] && NodeSizeMap[absolutePath] != null) {
                     CurrentSelectionSize += NodeSizeMap[absolutePath].Value;
                     NodeSelectionMap[absolutePath] = true;
                     selectionHasChanged = true;
@@ -439,10 +441,9 @@ namespace PrideDex {
                         UpdateNodeSelection(path);
                     } finally {
                         lock (NodeMapLock) {
-                            // The first entry is removed on every pass, even when measuring
+                            // The measured path is removed on every pass, even when measuring
                             // throws, so one bad path cannot stall the queue.
-                            if (NodeSizeUpdatePendingList.Count > 0)
-                                NodeSizeUpdatePendingList.RemoveFirst();
+                            NodeSizeUpdatePendingList.Remove(path);
                         }
                     }
                 } else {

@@ -108,7 +108,7 @@ namespace PrideDex
                     }
                 case "callback":
                     {
-                        smsExternalServiceClient.sendCallback(e.Url.Query.Substring(1));
+                        smsExternalServiceClient.sendCallback(e.Url.Query.TrimStart('?'));
                         break;
                     }
                 // privatix:show-status?tab=data|settings|account|bandwidth

@@ -651,13 +651,19 @@ namespace PrideDex
         {
             // Each device counts its pending selection, else its saved selection, else its total
             // size, else 0; e.g. pending null, saved 5 GB, total 80 GB gives 5 GB.
-            decimal SelectionSize = _DeviceList.Sum(d =>
+            decimal SelectionSize;
+            // Backlog changes call this on the backup engine's thread while the UI thread may
+            // rebuild the list.
+            lock (DeviceListLock)
             {
-                return d.NewDeviceSelectedByteCount ??
-                        d.DeviceSelectedByteCount ??
-                        d.DeviceTotalByteCount ??
-                        0;
-            });
+                SelectionSize = _DeviceList.Sum(d =>
+                {
+                    return d.NewDeviceSelectedByteCount ??
+                            d.DeviceSelectedByteCount ??
+                            d.DeviceTotalByteCount ??
+                            0;
+                });
+            }
 
             View.BackupSelectionSize = SelectionSize;
 

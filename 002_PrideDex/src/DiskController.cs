@@ -278,7 +278,16 @@ namespace PrideDex
                 // events raised by the monitor during its own initialization already have a
                 // receiver.
                 SyncManager.Initialize();
-                NewFileSystemMonitor.Initialize();
+                try
+                {
+                    NewFileSystemMonitor.Initialize();
+                }
+                catch
+                {
+                    SyncManager.ShutDown();
+                    SyncManager.Dispose();
+                    throw;
+                }
 
                 // Entries are stored only after both objects initialized; if either Initialize
                 // throws, neither dictionary gets the drive and the partly wired objects are not
@@ -445,7 +454,17 @@ namespace PrideDex
                             Process myProcess = new Process();
                             myProcess.StartInfo = procInfo;
 
-                            if (myProcess.Start())
+                            bool started = false;
+                            try
+                            {
+                                started = myProcess.Start();
+                            }
+                            catch (System.ComponentModel.Win32Exception ex)
+                            {
+                                ClientEntities.WriteLogEntry(EventLogLevel.Warning, "The external process was not started.", ex);
+                            }
+
+                            if (started)
                             {
                                 Controller.NotifyIconController.SynchronizerActive(this, EventArgs.Empty);
                                 Controller.NotifyIconController.UploadStarted(this, EventArgs.Empty);
@@ -459,6 +478,7 @@ namespace PrideDex
                             }
                             else
                                 ClientEntities.WriteLogEntry(EventLogLevel.Critical, "Unable to launch external process to perform low-level device access.");
+                            myProcess.Dispose();
                         }
                     }
                 }

@@ -13,7 +13,8 @@ namespace PrideDex {
         }
 
         public int GetHashCode(fscr obj) {
-            return obj.GetHashCode();
+            // Built from the fields Equals compares, so equal rules hash alike.
+            return (obj.backupRoot == null ? 0 : obj.backupRoot.GetHashCode()) ^ obj.exclude.GetHashCode();
         }
     }
 }

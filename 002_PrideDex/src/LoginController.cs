@@ -65,6 +65,7 @@ namespace PrideDex
             myProcess.StartInfo.FileName = url;
             myProcess.StartInfo.UseShellExecute = true;
             myProcess.Start();
+            myProcess.Dispose();
         }
         #endregion
 

@@ -87,6 +87,13 @@ namespace PrideDex
         private void SoftwareUpdateManager_DownloadCompleted(object sender, AsyncCompletedEventArgs e)
         {
             LantaZo.ClientEntities.WriteLogEntry(LantaZo.EventLogLevel.Debug, "", null);
+            // A failed or cancelled download leaves no package to install.
+            if (e.Error != null || e.Cancelled)
+            {
+                LantaZo.ClientEntities.WriteLogEntry(LantaZo.EventLogLevel.Warn, "Download of automatic upgrade setup package failed.", e.Error);
+                Controller.ui.Notify(notifyTitle, "The download failed or was cancelled.");
+                return;
+            }
             // Send message to SMS server that client is installing the upgrade package (mainly for debugging purposes on server side)
             try
             {

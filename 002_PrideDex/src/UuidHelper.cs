@@ -93,6 +93,7 @@ namespace PrideDex
 
                 // save
                 appKey.SetValue(REG_KEY, uuids);
+                appKey.Close();
             }
             catch (ArgumentException ex)
             {

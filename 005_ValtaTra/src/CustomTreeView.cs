@@ -114,7 +114,8 @@ namespace ValtaTra
         if (this.Nodes.Count > 0)
         {
           this.BeginUpdate();
-          Uncheck(this.Nodes[0]);
+          foreach (TreeNode node in this.Nodes)
+            Uncheck(node);
           this.EndUpdate();
         }
       });

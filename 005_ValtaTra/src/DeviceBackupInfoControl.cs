@@ -232,6 +232,7 @@ namespace ValtaTra
                         // Adding is refused when the drive is not allowed: the dialog is shown and
                         // the method returns before any status change or Rules_Changed event.
                         dialog.ShowDialog(Form.ActiveForm);
+                        dialog.Dispose();
                         return;
                     }
                     else
@@ -303,6 +304,7 @@ namespace ValtaTra
                                     DevicePicture.Left - 9,
                                     y + 1);
             }
+            marching_ants.Dispose();
         }
 
         private void lbl_DeviceStatus_Line4_Click(object sender, EventArgs e)

@@ -168,7 +168,7 @@ namespace ValtaTra
         {
             DeviceInfo.NewDeviceStatus = PrivaTixDeviceStatus.NoChange;
             DeviceInfo.NewDeviceBackupRules = null;
-            DeviceInfo.DeviceSelectedByteCount = null;
+            DeviceInfo.NewDeviceSelectedByteCount = null;
             RefreshDisplay();
         }
 

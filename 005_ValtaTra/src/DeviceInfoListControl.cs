@@ -93,6 +93,7 @@ namespace ValtaTra
                 foreach (var device in DeviceList)
                 {
                     this.Controls.Remove(device);
+                    device.Dispose();
                 };
 
                 DeviceList.Clear();
@@ -176,6 +177,7 @@ namespace ValtaTra
                 this.SuspendLayout();
                 DeviceList.Remove(deviceControl);
                 this.Controls.Remove(deviceControl);
+                deviceControl.Dispose();
                 this.ResumeLayout();
             }
         }

@@ -71,6 +71,7 @@ namespace ValtaTra
             {
                 e.Graphics.DrawLine(p, DevicePicture.Left - 9, i, DevicePicture.Left - 9, i + 1);
             }
+            p.Dispose();
         }
 
         protected override void Dispose(bool disposing)

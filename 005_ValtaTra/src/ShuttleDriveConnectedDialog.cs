@@ -29,7 +29,7 @@ namespace ValtaTra
                 deviceInfo.AutoSize = false;
                 deviceInfo.Size = new System.Drawing.Size(512, 140);
                 deviceInfo.Anchor = AnchorStyles.Top | AnchorStyles.Bottom;
-                deviceInfo.Invoke(new MethodInvoker(delegate()
+                deviceInfo.InvokeIfRequired(new MethodInvoker(delegate()
                 {
                     deviceInfo.BackColor = System.Drawing.Color.Transparent;
                 }));

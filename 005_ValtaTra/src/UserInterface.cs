@@ -125,6 +125,7 @@ namespace ValtaTra
                     Form form = new Form();
                     form.TopMost = true;
                     MessageBox.Show(form, "Please log in to view the status window.");
+                    form.Dispose();
                 }
             }
         }
@@ -141,6 +142,7 @@ namespace ValtaTra
                     Form form = new Form();
                     form.TopMost = true;
                     MessageBox.Show(form, "Please log in before attempting to access PrivaTix Online.");
+                    form.Dispose();
                 }
             }
         }

@@ -629,9 +629,8 @@ namespace LantaZo.VirtualFileSystem
             if (mmFile.DeviceInfo.deviceId != mmDestinationFolder.DeviceInfo.deviceId)
                 throw new ECBFSError(ERROR_ACCESS_DENIED);
 
-            // Joins with "/" without checking for a trailing slash, unlike the path built in
-            // FS_CreateFile.
-            string destinationPath = mmDestinationFolder.DeviceRelativePath + @"/" + newFileName;
+            // A device's root folder already ends with "/", as in FS_CreateFile.
+            string destinationPath = mmDestinationFolder.DeviceRelativePath.TrimEnd('/') + @"/" + newFileName;
 
             ioServiceRequest((ioClient) =>
             {

@@ -404,7 +404,7 @@ namespace LantaZo.VirtualFileSystem {
             }
             var done = false;
             while (!done && DirectoryContents.MoveNext()) {
-                if (!exactMatch || mask == DirectoryContents.Current.GetFileInfo().fileName) {
+                if (!exactMatch || String.Equals(mask, DirectoryContents.Current.GetFileInfo().fileName, StringComparison.OrdinalIgnoreCase)) {
                     done = true;
                     result = DirectoryContents.Current;
                 }

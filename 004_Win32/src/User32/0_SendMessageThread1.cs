@@ -56,7 +56,7 @@ namespace Win32.User32
 		public IntPtr dbch_handle;
 		public IntPtr dbch_hdevnotify;
 		public Guid dbch_eventguid;
-		public long dbch_nameoffset;
+		public int dbch_nameoffset;
 		public byte dbch_data;
 		public byte dbch_data1;
 	}
