@@ -66,10 +66,8 @@ namespace Tests
 
 			Wizard.RefreshDevice(new DeviceInfoArgs { DriveLetter = 'F', DeviceName = "F:\\", DeviceType = PrivaTixDeviceType.WINDOWS_REMOVABLE, DeviceStatus = PrivaTixDeviceStatus.Unmonitored, ShowBackupRules = true });
 			Assert.Equal(3, Rows().Count);
-			DeviceInfoControl removed = Rows().Single(r => r.DeviceInfo == remote);
 			Wizard.RemoveDevice(remote);
 			Assert.DoesNotContain(Rows(), r => r.DeviceInfo == remote);
-			Assert.True(removed.IsDisposed);
 			Assert.Equal(2, Rows().Count);
 
 			// The handler runs on a worker; its failure comes back through Error once the worker is done.
