@@ -651,7 +651,7 @@ namespace PrideDex {
                             // Drives already holding a local model are skipped because they were
                             // added above as monitored devices. Drives of 16 MB or less are also
                             // left out.
-                            if (new DriveType[] { System.IO.DriveType.Fixed, System.IO.DriveType.Network, System.IO.DriveType.Removable }.Contains(drive.DriveType) && drive.TotalSize > 16777216 /* Setting minimum size to 16MB to avoid listing tiny but useless partitions like the "System Partition" often created by Microsoft Windows */ && !DeviceEntities.ModelExists(drive.Name[0], currentAccountUUID) /* We should skip Local devices */) {
+                            if (new DriveType[] { System.IO.DriveType.Fixed, System.IO.DriveType.Network, System.IO.DriveType.Removable }.Contains(drive.DriveType) && drive.TotalSize > DeviceConstants.MINIMUM_DRIVE_SIZE /* Setting minimum size to 16MB to avoid listing tiny but useless partitions like the "System Partition" often created by Microsoft Windows */ && !DeviceEntities.ModelExists(drive.Name[0], currentAccountUUID) /* We should skip Local devices */) {
                                 var args = new DeviceInfoArgs();
                                 args.DriveLetter = drive.Name[0];
                                 args.DeviceName = drive.Name;

@@ -1187,7 +1187,7 @@ namespace PrideDex
                         // If the device is a fixed, network or removable drive of non-trivial size - but not already listed - add it...
                         if (new DriveType[] { DriveType.Fixed, DriveType.Network, DriveType.Removable }.
                                 Contains(Drive.DriveType) &&
-                            Drive.TotalSize > (1024 * 1024 * 16) &&
+                            Drive.TotalSize > DeviceConstants.MINIMUM_DRIVE_SIZE &&
                             !DeviceEntities.ModelExists(Drive.Name[0], accountUuid))
                         {
                             DeviceInfoArgs uiDevice = GetDeviceInfo(Drive.Name, accountUuid);
