@@ -131,7 +131,7 @@ namespace PrideDex
                                 tab = ClientStatusView.ClientStatusTab.Bandwidth;
                                 break;
                         }
-                        Controller.ClientStatusController.DisplayClientStatusView(this, new CancelEventArgs(), (ClientStatusView.ClientStatusTab?)tab, false);
+                        Controller.ClientStatusController.DisplayClientStatusView(this, new CancelEventArgs(), tab, false);
                         break;
                     }
                 case "dismiss-status":
@@ -192,7 +192,7 @@ namespace PrideDex
                 {
                     View.Invoke((MethodInvoker)delegate()
                         {
-                            ((Form)View).Close();
+                            View.Close();
                             View = null;
                             Message = null;
                         }

@@ -1208,7 +1208,7 @@ namespace PrideDex
             // Get the account info to check for shuttle drive status
             AccountInfo = GetAccountInfo();
             if (AccountInfo != null)
-                View.PlanSize = (decimal)AccountInfo.planSizeGB;
+                View.PlanSize = AccountInfo.planSizeGB;
 
             return NewList;
         }
@@ -1728,8 +1728,7 @@ namespace PrideDex
                 {
                     using (sms.smsExternalServiceClient client = sms.smsExternalServiceClient.CreateHttps())
                     {
-                        sms.deviceInfoType[] ReturnValue = client.getDeviceList(String.Empty);
-                        return ReturnValue;
+                        return client.getDeviceList(String.Empty);
                     }
                 }
                 catch (Exception e)

@@ -122,9 +122,9 @@ namespace PrideDex
                 SendWizardTracking_Async("Login");
 
                 // login to OS server to get the certificate
-                var clientId = (string)null;
-                var accountId = (string)null;
-                var pkcs12 = (byte[])null;
+                string clientId = null;
+                string accountId = null;
+                byte[] pkcs12 = null;
 
                 //Log into the server..
                 using (var smsClient = smsUserServiceClient.CreateHttps(new TimeSpan(0, 0, 15)))
