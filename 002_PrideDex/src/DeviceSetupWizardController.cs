@@ -325,9 +325,9 @@ namespace PrideDex
                         string deviceUuid = null;
                         try
                         {
-                            using (DeviceEntities deviceTable = DeviceEntities.ConnectToModel(e.DriveLetter, accountUuid))
+                            using (DeviceEntities deviceEntities = DeviceEntities.ConnectToModel(e.DriveLetter, accountUuid))
                             {
-                                deviceUuid = deviceTable.device.First().device_id;
+                                deviceUuid = deviceEntities.device.First().device_id;
                             }
                         }
                         catch (Exception de)
@@ -1276,9 +1276,9 @@ namespace PrideDex
                 try
                 {
                     sms.deviceType targetType = DiskManager.DriveLetterToDeviceType(driveLetter);
-                    using (DeviceEntities deviceTable = DeviceEntities.CreateNewDevice(User.GetCurrent().AccountUUID, driveLetter, targetType))
+                    using (DeviceEntities deviceEntities = DeviceEntities.CreateNewDevice(User.GetCurrent().AccountUUID, driveLetter, targetType))
                     {
-                        return deviceTable.device.First().device_id;
+                        return deviceEntities.device.First().device_id;
                     }
                 }
                 catch (Exception e)

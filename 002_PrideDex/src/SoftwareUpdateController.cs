@@ -46,14 +46,14 @@ namespace PrideDex
                     + "Client Version: " + Controller.Instance.GetClientVersion() + "\r\n"
                     + "Update URL: " + autoUpdateUrl + "\r\n";
 
-                using (var smsEntities = LantaZo.sms.smsExternalServiceClient.CreateHttps())
+                using (var client = LantaZo.sms.smsExternalServiceClient.CreateHttps())
                 {
-                    smsEntities.sendLog("", "INFO", message, DateTime.UtcNow, System.Reflection.Assembly.GetEntryAssembly().GetName().Version.ToString());
+                    client.sendLog("", "INFO", message, DateTime.UtcNow, System.Reflection.Assembly.GetEntryAssembly().GetName().Version.ToString());
                 }
             }
-            catch (Exception exWhileCommunicatingWithSMStoNotifyAboutDownload)
+            catch (Exception ex)
             {
-                LantaZo.ClientEntities.WriteLogEntry(LantaZo.EventLogLevel.Warn, "Error notifying SMS server that download of automatic upgrade setup package is being initiated.", exWhileCommunicatingWithSMStoNotifyAboutDownload);
+                LantaZo.ClientEntities.WriteLogEntry(LantaZo.EventLogLevel.Warn, "Error notifying SMS server that download of automatic upgrade setup package is being initiated.", ex);
             }
             
             // now, initiate download
@@ -103,14 +103,14 @@ namespace PrideDex
                     + ".NET Version: " + Environment.Version.ToString() + "\r\n"
                     + "Client Version: " + Controller.Instance.GetClientVersion() + "\r\n";
 
-                using (var smsEntities = LantaZo.sms.smsExternalServiceClient.CreateHttps())
+                using (var client = LantaZo.sms.smsExternalServiceClient.CreateHttps())
                 {
-                    smsEntities.sendLog("", "INFO", message, DateTime.UtcNow, System.Reflection.Assembly.GetEntryAssembly().GetName().Version.ToString());
+                    client.sendLog("", "INFO", message, DateTime.UtcNow, System.Reflection.Assembly.GetEntryAssembly().GetName().Version.ToString());
                 }
             }
-            catch (Exception exWhileCommunicatingWithSMStoNotifyAboutDownload)
+            catch (Exception ex)
             {
-                LantaZo.ClientEntities.WriteLogEntry(LantaZo.EventLogLevel.Warn, "Error notifying SMS server that automatic update is being installed.", exWhileCommunicatingWithSMStoNotifyAboutDownload);
+                LantaZo.ClientEntities.WriteLogEntry(LantaZo.EventLogLevel.Warn, "Error notifying SMS server that automatic update is being installed.", ex);
             }
             
             Controller.ui.Notify(notifyTitle, "Installing update");
