@@ -103,7 +103,7 @@ namespace BriroLix
                         (drive.DriveType == DriveType.Fixed ||
                          drive.DriveType == DriveType.Removable ||
                          drive.DriveType == DriveType.Network) &&
-                         drive.TotalSize > 16777216);
+                         drive.TotalSize > DeviceConstants.MINIMUM_DRIVE_SIZE);
             }
             catch (Exception ex)
             {
