@@ -208,8 +208,7 @@ namespace BriroLix
                         // worker threads.
                         lock (DriveHandles)
                         {
-                            Dictionary<char, DriveHandle>.ValueCollection local_dh = DriveHandles.Values;
-                            DriveHandle dh = local_dh.FirstOrDefault(d => d.IsDeviceNotificationHandleEqual(volumeHandle.dbch_hdevnotify));
+                            DriveHandle dh = DriveHandles.Values.FirstOrDefault(d => d.IsDeviceNotificationHandleEqual(volumeHandle.dbch_hdevnotify));
                             if (dh != null)
                             {
                                 drive_letter = dh.DriveLetter;
@@ -476,9 +475,8 @@ namespace BriroLix
             }
             if (result)
             {
-                char dtmp = drive.DriveLetter;
                 drive.Dispose();
-                DeviceEntities.DisconnectModelComplete(dtmp);
+                DeviceEntities.DisconnectModelComplete(drive.DriveLetter);
             }
         }
 

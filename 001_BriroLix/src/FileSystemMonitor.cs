@@ -1252,14 +1252,12 @@ namespace BriroLix
         {
             // Drops a current-directory element: "B:\a\.\b" becomes "B:\a\b". ".." elements are
             // left as they are.
-            string res = path.Replace(@"\.\", @"\");
-            return res;
+            return path.Replace(@"\.\", @"\");
         }
 
         private string RemoveDoubleSlashes(string path)
         {
-            string res = path.Replace(@"\\", @"\");
-            return res;
+            return path.Replace(@"\\", @"\");
         }
         #endregion
     }
