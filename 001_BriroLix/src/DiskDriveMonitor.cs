@@ -160,10 +160,10 @@ namespace BriroLix
             // unchanged.
             if (m.Msg == Win32.User32.Constants.WM_DEVICECHANGE)
             {
-                Win32.User32.EDeviceEvent ptrWParam = (Win32.User32.EDeviceEvent)m.WParam.ToInt32();
+                Win32.User32.EDeviceEvent deviceEvent = (Win32.User32.EDeviceEvent)m.WParam.ToInt32();
 
                 // Device tree being scanned
-                if (ptrWParam == User32.EDeviceEvent.DbtDevnodesChanged)
+                if (deviceEvent == User32.EDeviceEvent.DbtDevnodesChanged)
                 {
                     BackgroundWorker currWorker = new BackgroundWorker();
                     currWorker.DoWork += new DoWorkEventHandler(DiskDriveMonitor_ScanDevices);
@@ -174,7 +174,7 @@ namespace BriroLix
                 }
 
                 // Device Arrived
-                else if (ptrWParam == User32.EDeviceEvent.DbtDeviceArrival)
+                else if (deviceEvent == User32.EDeviceEvent.DbtDeviceArrival)
                 {
                     // The device type sits at offset 4 of every DEV_BROADCAST header, after the
                     // size field, so it can be read before knowing which structure follows.
@@ -196,7 +196,7 @@ namespace BriroLix
                     }
                 }
                 // Device removal requested
-                else if (ptrWParam == User32.EDeviceEvent.DbtDeviceQueryRemove)
+                else if (deviceEvent == User32.EDeviceEvent.DbtDeviceQueryRemove)
                 {
                     Win32.User32.EDeviceType devType = (Win32.User32.EDeviceType)Marshal.ReadInt32(m.LParam, 4);
                     char drive_letter = '\0';
@@ -252,7 +252,7 @@ namespace BriroLix
                     return;
                 }
                 // Volume Removed
-                else if (ptrWParam == User32.EDeviceEvent.DbtDeviceRemoveComplete)
+                else if (deviceEvent == User32.EDeviceEvent.DbtDeviceRemoveComplete)
                 {
                     Win32.User32.EDeviceType devType = (Win32.User32.EDeviceType)Marshal.ReadInt32(m.LParam, 4);
                     // Device is a volume
@@ -606,10 +606,10 @@ namespace BriroLix
             // Counts how far the lowest set bit lies from bit 0, assuming a single bit is set:
             // mask 0x10 (bit 4) gives 4, which is E. With several bits set the highest one
             // decides.
-            int pom = mask / 2;
-            while (pom != 0)
+            int remainingBits = mask / 2;
+            while (remainingBits != 0)
             {
-                pom /= 2;
+                remainingBits /= 2;
                 cnt++;
             }
 

@@ -596,10 +596,10 @@ namespace BriroLix
 
                         // Only files with a matching rule that is not an exclusion are tracked; a
                         // null result means no rule matched.
-                        fscr d = deviceContext.Fscr_Get(fullPath);
+                        fscr fsr = deviceContext.Fscr_Get(fullPath);
 
                         // the file may not be excluded.
-                        if (d != null && d.exclude == false)
+                        if (fsr != null && fsr.exclude == false)
                         {
                             ClientEntities.WriteLogEntry(EventLogLevel.Verbose, "Checking file '" + fullPath + "'", null, DeviceUUID);
                             file child = file.GetFromParent(fullPath, deviceContext, parent, true, f);
