@@ -596,10 +596,10 @@ namespace BriroLix
 
                         // Only files with a matching rule that is not an exclusion are tracked; a
                         // null result means no rule matched.
-                        fscr d = deviceContext.Fscr_Get(fullPath);
+                        fscr fsr = deviceContext.Fscr_Get(fullPath);
 
                         // the file may not be excluded.
-                        if (d != null && d.exclude == false)
+                        if (fsr != null && fsr.exclude == false)
                         {
                             ClientEntities.WriteLogEntry(EventLogLevel.Verbose, "Checking file '" + fullPath + "'", null, DeviceUUID);
                             file child = file.GetFromParent(fullPath, deviceContext, parent, true, f);
@@ -1252,14 +1252,12 @@ namespace BriroLix
         {
             // Drops a current-directory element: "B:\a\.\b" becomes "B:\a\b". ".." elements are
             // left as they are.
-            string res = path.Replace(@"\.\", @"\");
-            return res;
+            return path.Replace(@"\.\", @"\");
         }
 
         private string RemoveDoubleSlashes(string path)
         {
-            string res = path.Replace(@"\\", @"\");
-            return res;
+            return path.Replace(@"\\", @"\");
         }
         #endregion
     }
