@@ -45,7 +45,7 @@ namespace ValtaTra
 
             base.RefreshDisplay();
             lbl_DeviceStatus_Line3.Text = string.Empty;
-            bool tmpCondition;
+            bool included;
             string strStatus = "Status: ";
             // While rules are uploading, settings and removal stay visible but disabled, so the
             // user cannot start another change until the upload ends.
@@ -68,9 +68,9 @@ namespace ValtaTra
                 // online and remove controls take its place.
                 if (tmpStatusExp == PrivaTixDeviceStatus.Unmonitored)
                 {
-                    tmpCondition = DeviceInfo.NewDeviceStatus ==
+                    included = DeviceInfo.NewDeviceStatus ==
                                     PrivaTixDeviceStatus.Added;
-                    if (tmpCondition)
+                    if (included)
                     {
                         strStatus += "Added";
                     }
@@ -78,18 +78,18 @@ namespace ValtaTra
                     {
                         strStatus += "Connected";
                     }
-                    btn_ChangeSettings.Visible = tmpCondition;
-                    btn_Setup.Visible = !tmpCondition;
-                    lbl_OnlineStatus.Visible = tmpCondition;
-                    lbl_RemoveDevice.Visible = tmpCondition;
+                    btn_ChangeSettings.Visible = included;
+                    btn_Setup.Visible = !included;
+                    lbl_OnlineStatus.Visible = included;
+                    lbl_RemoveDevice.Visible = included;
                 }
                 else
                     if (tmpStatusExp == PrivaTixDeviceStatus.Disconnected)
                 {
                     // A disconnected device offers no actions; only the online label remains.
-                    tmpCondition = DeviceInfo.NewDeviceStatus !=
+                    included = DeviceInfo.NewDeviceStatus !=
                                     PrivaTixDeviceStatus.Removed;
-                    if (tmpCondition)
+                    if (included)
                     {
                         strStatus += "Disconnected";
                     }
@@ -106,7 +106,7 @@ namespace ValtaTra
                 {
                     // For any other status, a pending removal hides the settings controls and
                     // shows Setup again.
-                    tmpCondition = DeviceInfo.NewDeviceStatus !=
+                    included = DeviceInfo.NewDeviceStatus !=
                                     PrivaTixDeviceStatus.Removed;
                     if (DeviceInfo.DeviceScanInProgress)
                     {
@@ -116,17 +116,17 @@ namespace ValtaTra
                     {
                         strStatus += "Active, ";
                     }
-                    if (!tmpCondition)
+                    if (!included)
                     {
                         strStatus += "Removal Pending";
                     }
                     // Removes the ", " left by "Searching, " or "Active, " when nothing follows;
                     // with neither flag set and no pending removal this leaves just "Status:".
                     strStatus = strStatus.TrimEnd(new char[] { ',', ' ' });
-                    btn_ChangeSettings.Visible = tmpCondition;
-                    btn_Setup.Visible = !tmpCondition;
-                    lbl_OnlineStatus.Visible = tmpCondition;
-                    lbl_RemoveDevice.Visible = tmpCondition;
+                    btn_ChangeSettings.Visible = included;
+                    btn_Setup.Visible = !included;
+                    lbl_OnlineStatus.Visible = included;
+                    lbl_RemoveDevice.Visible = included;
                 }
                 // Added last, so it follows whichever status text the branches above built.
                 if (DeviceInfo.NewDeviceStatus ==

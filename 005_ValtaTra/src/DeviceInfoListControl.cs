@@ -131,11 +131,11 @@ namespace ValtaTra
             {
                 deviceControl = CreateDevice(deviceInfo);
                 DeviceList.Add(deviceControl);
-                int deviceListCount = DeviceList.Count - 1;
+                int rowIndex = DeviceList.Count - 1;
                 deviceControl.Anchor = AnchorStyles.Top | AnchorStyles.Left;
                 // Rows are stacked with a 2 px gap and shifted by the scroll offset. For example,
                 // 50 px rows, third row (index 2), scrolled down 30: 2*50 + 2*2 + (-30) = 74.
-                deviceControl.Location = new Point(0, deviceListCount * deviceControl.Height + deviceListCount * 2 + this.AutoScrollPosition.Y);
+                deviceControl.Location = new Point(0, rowIndex * deviceControl.Height + rowIndex * 2 + this.AutoScrollPosition.Y);
                 deviceControl.Width = this.Width - 20;
                 this.Controls.Add(deviceControl);
             }

@@ -23,18 +23,18 @@ namespace ValtaTra
             // shows.
             if (args != null && args.Devices != null && args.Devices.Count > 0)
             {
-                DeviceInfoListControl deviceInfo = new DeviceInfoListControl();
+                DeviceInfoListControl deviceList = new DeviceInfoListControl();
                 // Placed 5 px below the body label, with a fixed 140 px list height.
-                deviceInfo.Location = new System.Drawing.Point(25, lbl_BodyText.Bottom+5);
-                deviceInfo.AutoSize = false;
-                deviceInfo.Size = new System.Drawing.Size(512, 140);
-                deviceInfo.Anchor = AnchorStyles.Top | AnchorStyles.Bottom;
-                deviceInfo.InvokeIfRequired(new MethodInvoker(delegate()
+                deviceList.Location = new System.Drawing.Point(25, lbl_BodyText.Bottom+5);
+                deviceList.AutoSize = false;
+                deviceList.Size = new System.Drawing.Size(512, 140);
+                deviceList.Anchor = AnchorStyles.Top | AnchorStyles.Bottom;
+                deviceList.InvokeIfRequired(new MethodInvoker(delegate()
                 {
-                    deviceInfo.BackColor = System.Drawing.Color.Transparent;
+                    deviceList.BackColor = System.Drawing.Color.Transparent;
                 }));
-                deviceInfo.SetDeviceList(args.Devices);
-                Controls.Add(deviceInfo);
+                deviceList.SetDeviceList(args.Devices);
+                Controls.Add(deviceList);
             }
         }
 
