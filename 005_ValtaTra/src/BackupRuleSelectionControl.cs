@@ -86,7 +86,7 @@ namespace ValtaTra
             {
                 // The children are already loaded, so only their check states are refreshed from
                 // the subscriber.
-                foreach (TreeNode childNode in parentNode.Nodes.Cast<TreeNode>())
+                foreach (TreeNode childNode in parentNode.Nodes)
                 {
                     if (QueryNodeCheckState != null)
                     {

@@ -142,12 +142,12 @@ namespace ValtaTra
                 // Total size and count include pending work as well as what is already backed up.
                 // When there are no metrics the previous totals are left as they were, and a null
                 // total is shown as zero.
-                DeviceInfo.DeviceTotalByteCount =                 (decimal)(
+                DeviceInfo.DeviceTotalByteCount =
                     DeviceInfo.DeviceMetrics.backup_size +
-                    DeviceInfo.DeviceMetrics.pending_size);
-                DeviceInfo.DeviceTotalFileCount =                 (decimal)(
+                    DeviceInfo.DeviceMetrics.pending_size;
+                DeviceInfo.DeviceTotalFileCount =
                     DeviceInfo.DeviceMetrics.backup_count +
-                    DeviceInfo.DeviceMetrics.pending_count);
+                    DeviceInfo.DeviceMetrics.pending_count;
             }
 
             lbl_DeviceStatus_Line2.Text = "Total Backup: " +

@@ -48,7 +48,7 @@ namespace ValtaTra
         }
 
         public DeviceInfoControl()
-            : this((DeviceInfoArgs)null)
+            : this(null)
         {
         }
 

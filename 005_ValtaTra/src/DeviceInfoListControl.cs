@@ -64,10 +64,11 @@ namespace ValtaTra
                 // rows never do.
                 if (deviceInfo.ShowBackupRules)
                 {
-                    device = new DeviceBackupInfoControl(deviceInfo);
-                    ((DeviceBackupInfoControl)device).Rules_Changed += new EventHandler(device_Rules_Changed);
-                    ((DeviceBackupInfoControl)device).Rules_AdvancedClicked += new EventHandler(device_Rules_AdvancedClicked);
-                    ((DeviceBackupInfoControl)device).RemoveDeviceClicked += new EventHandler<DialogEventArgs>(device_RemoveDeviceClicked);
+                    DeviceBackupInfoControl backupDevice = new DeviceBackupInfoControl(deviceInfo);
+                    backupDevice.Rules_Changed += new EventHandler(device_Rules_Changed);
+                    backupDevice.Rules_AdvancedClicked += new EventHandler(device_Rules_AdvancedClicked);
+                    backupDevice.RemoveDeviceClicked += new EventHandler<DialogEventArgs>(device_RemoveDeviceClicked);
+                    device = backupDevice;
                 }
                 else
                 {

@@ -68,7 +68,7 @@ namespace ValtaTra
 
                     // The cast truncates, so 2 added of 3 gives 66, not 67. totalDevices is at
                     // least 1 here.
-                    int percentageComplete = (int)(((decimal)numOfAddedDevices / (decimal)totalDevices) * (decimal)100.0);
+                    int percentageComplete = (int)((decimal)numOfAddedDevices / totalDevices * 100);
 
                     lbl_HeaderText.Text = "Your Shuttle Drive Upload is " + percentageComplete + "% Complete";
 
