@@ -63,10 +63,10 @@ namespace ValtaTra
             {
                 btn_ChangeSettings.Enabled = true;
                 lbl_RemoveDevice.Enabled = true;
-                PrivaTixDeviceStatus tmpStatusExp = DeviceInfo.DeviceStatus;
+                PrivaTixDeviceStatus deviceStatus = DeviceInfo.DeviceStatus;
                 // An unmonitored device shows Setup until the user adds it, then the settings,
                 // online and remove controls take its place.
-                if (tmpStatusExp == PrivaTixDeviceStatus.Unmonitored)
+                if (deviceStatus == PrivaTixDeviceStatus.Unmonitored)
                 {
                     included = DeviceInfo.NewDeviceStatus ==
                                     PrivaTixDeviceStatus.Added;
@@ -83,8 +83,7 @@ namespace ValtaTra
                     lbl_OnlineStatus.Visible = included;
                     lbl_RemoveDevice.Visible = included;
                 }
-                else
-                    if (tmpStatusExp == PrivaTixDeviceStatus.Disconnected)
+                else if (deviceStatus == PrivaTixDeviceStatus.Disconnected)
                 {
                     // A disconnected device offers no actions; only the online label remains.
                     included = DeviceInfo.NewDeviceStatus !=
