@@ -55,13 +55,11 @@ namespace ValtaTra
                 type = (creditCardType)Enum.Parse(typeof(creditCardType), input_CardType.Text.Replace(" ", "_"))
             };
 
-            billingInfoType billingInfo = new billingInfoType
+            return new billingInfoType
             {
                 billingAddress = input_Address.GetAddressInfo(),
                 creditCardInfo = creditCard
             };
-
-            return billingInfo;
         }
 
         #region Input validation

@@ -168,9 +168,8 @@ namespace ValtaTra
 
         public void RemoveFromDeviceList(DeviceInfoArgs deviceInfo)
         {
-            DeviceInfoControl deviceControl = null;
             //Find any existing device controls and remove them
-            deviceControl = DeviceList.Where(d => d.DeviceInfo == deviceInfo).FirstOrDefault();
+            DeviceInfoControl deviceControl = DeviceList.Where(d => d.DeviceInfo == deviceInfo).FirstOrDefault();
 
             if (deviceControl != null)
             {
