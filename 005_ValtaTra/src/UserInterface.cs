@@ -47,7 +47,7 @@ namespace ValtaTra
             if (visible)
             {
                 Icon = new Icon(Assembly.GetExecutingAssembly().GetManifestResourceStream("ValtaTra.privatix-logo.ico"));
-                notifyIcon.Icon = PrivaTixTrayIcon[1];
+                notifyIcon.Icon = PrivaTixTrayIcon[(int)PrivaTixTrayIconState.gray];
             }
             else
             {
