@@ -45,7 +45,7 @@ namespace ValtaTra
 
             base.RefreshDisplay();
             lbl_DeviceStatus_Line3.Text = string.Empty;
-            bool tmpCondition;
+            bool included;
             string strStatus = "Status: ";
             // While rules are uploading, settings and removal stay visible but disabled, so the
             // user cannot start another change until the upload ends.
@@ -63,14 +63,14 @@ namespace ValtaTra
             {
                 btn_ChangeSettings.Enabled = true;
                 lbl_RemoveDevice.Enabled = true;
-                PrivaTixDeviceStatus tmpStatusExp = DeviceInfo.DeviceStatus;
+                PrivaTixDeviceStatus deviceStatus = DeviceInfo.DeviceStatus;
                 // An unmonitored device shows Setup until the user adds it, then the settings,
                 // online and remove controls take its place.
-                if (tmpStatusExp == PrivaTixDeviceStatus.Unmonitored)
+                if (deviceStatus == PrivaTixDeviceStatus.Unmonitored)
                 {
-                    tmpCondition = DeviceInfo.NewDeviceStatus ==
+                    included = DeviceInfo.NewDeviceStatus ==
                                     PrivaTixDeviceStatus.Added;
-                    if (tmpCondition)
+                    if (included)
                     {
                         strStatus += "Added";
                     }
@@ -78,18 +78,17 @@ namespace ValtaTra
                     {
                         strStatus += "Connected";
                     }
-                    btn_ChangeSettings.Visible = tmpCondition;
-                    btn_Setup.Visible = !tmpCondition;
-                    lbl_OnlineStatus.Visible = tmpCondition;
-                    lbl_RemoveDevice.Visible = tmpCondition;
+                    btn_ChangeSettings.Visible = included;
+                    btn_Setup.Visible = !included;
+                    lbl_OnlineStatus.Visible = included;
+                    lbl_RemoveDevice.Visible = included;
                 }
-                else
-                    if (tmpStatusExp == PrivaTixDeviceStatus.Disconnected)
+                else if (deviceStatus == PrivaTixDeviceStatus.Disconnected)
                 {
                     // A disconnected device offers no actions; only the online label remains.
-                    tmpCondition = DeviceInfo.NewDeviceStatus !=
+                    included = DeviceInfo.NewDeviceStatus !=
                                     PrivaTixDeviceStatus.Removed;
-                    if (tmpCondition)
+                    if (included)
                     {
                         strStatus += "Disconnected";
                     }
@@ -106,7 +105,7 @@ namespace ValtaTra
                 {
                     // For any other status, a pending removal hides the settings controls and
                     // shows Setup again.
-                    tmpCondition = DeviceInfo.NewDeviceStatus !=
+                    included = DeviceInfo.NewDeviceStatus !=
                                     PrivaTixDeviceStatus.Removed;
                     if (DeviceInfo.DeviceScanInProgress)
                     {
@@ -116,17 +115,17 @@ namespace ValtaTra
                     {
                         strStatus += "Active, ";
                     }
-                    if (!tmpCondition)
+                    if (!included)
                     {
                         strStatus += "Removal Pending";
                     }
                     // Removes the ", " left by "Searching, " or "Active, " when nothing follows;
                     // with neither flag set and no pending removal this leaves just "Status:".
                     strStatus = strStatus.TrimEnd(new char[] { ',', ' ' });
-                    btn_ChangeSettings.Visible = tmpCondition;
-                    btn_Setup.Visible = !tmpCondition;
-                    lbl_OnlineStatus.Visible = tmpCondition;
-                    lbl_RemoveDevice.Visible = tmpCondition;
+                    btn_ChangeSettings.Visible = included;
+                    btn_Setup.Visible = !included;
+                    lbl_OnlineStatus.Visible = included;
+                    lbl_RemoveDevice.Visible = included;
                 }
                 // Added last, so it follows whichever status text the branches above built.
                 if (DeviceInfo.NewDeviceStatus ==
@@ -142,12 +141,12 @@ namespace ValtaTra
                 // Total size and count include pending work as well as what is already backed up.
                 // When there are no metrics the previous totals are left as they were, and a null
                 // total is shown as zero.
-                DeviceInfo.DeviceTotalByteCount =                 (decimal)(
+                DeviceInfo.DeviceTotalByteCount =
                     DeviceInfo.DeviceMetrics.backup_size +
-                    DeviceInfo.DeviceMetrics.pending_size);
-                DeviceInfo.DeviceTotalFileCount =                 (decimal)(
+                    DeviceInfo.DeviceMetrics.pending_size;
+                DeviceInfo.DeviceTotalFileCount =
                     DeviceInfo.DeviceMetrics.backup_count +
-                    DeviceInfo.DeviceMetrics.pending_count);
+                    DeviceInfo.DeviceMetrics.pending_count;
             }
 
             lbl_DeviceStatus_Line2.Text = "Total Backup: " +

@@ -64,10 +64,11 @@ namespace ValtaTra
                 // rows never do.
                 if (deviceInfo.ShowBackupRules)
                 {
-                    device = new DeviceBackupInfoControl(deviceInfo);
-                    ((DeviceBackupInfoControl)device).Rules_Changed += new EventHandler(device_Rules_Changed);
-                    ((DeviceBackupInfoControl)device).Rules_AdvancedClicked += new EventHandler(device_Rules_AdvancedClicked);
-                    ((DeviceBackupInfoControl)device).RemoveDeviceClicked += new EventHandler<DialogEventArgs>(device_RemoveDeviceClicked);
+                    DeviceBackupInfoControl backupDevice = new DeviceBackupInfoControl(deviceInfo);
+                    backupDevice.Rules_Changed += new EventHandler(device_Rules_Changed);
+                    backupDevice.Rules_AdvancedClicked += new EventHandler(device_Rules_AdvancedClicked);
+                    backupDevice.RemoveDeviceClicked += new EventHandler<DialogEventArgs>(device_RemoveDeviceClicked);
+                    device = backupDevice;
                 }
                 else
                 {
@@ -131,11 +132,11 @@ namespace ValtaTra
             {
                 deviceControl = CreateDevice(deviceInfo);
                 DeviceList.Add(deviceControl);
-                int deviceListCount = DeviceList.Count - 1;
+                int rowIndex = DeviceList.Count - 1;
                 deviceControl.Anchor = AnchorStyles.Top | AnchorStyles.Left;
                 // Rows are stacked with a 2 px gap and shifted by the scroll offset. For example,
                 // 50 px rows, third row (index 2), scrolled down 30: 2*50 + 2*2 + (-30) = 74.
-                deviceControl.Location = new Point(0, deviceListCount * deviceControl.Height + deviceListCount * 2 + this.AutoScrollPosition.Y);
+                deviceControl.Location = new Point(0, rowIndex * deviceControl.Height + rowIndex * 2 + this.AutoScrollPosition.Y);
                 deviceControl.Width = this.Width - 20;
                 this.Controls.Add(deviceControl);
             }
@@ -167,9 +168,8 @@ namespace ValtaTra
 
         public void RemoveFromDeviceList(DeviceInfoArgs deviceInfo)
         {
-            DeviceInfoControl deviceControl = null;
             //Find any existing device controls and remove them
-            deviceControl = DeviceList.Where(d => d.DeviceInfo == deviceInfo).FirstOrDefault();
+            DeviceInfoControl deviceControl = DeviceList.Where(d => d.DeviceInfo == deviceInfo).FirstOrDefault();
 
             if (deviceControl != null)
             {
