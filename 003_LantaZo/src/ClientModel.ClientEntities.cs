@@ -278,7 +278,7 @@ namespace LantaZo
 
             // Synchronous=Full and a persistent journal favor durability over write speed for this
             // small local file.
-            using (SQLiteConnection c = new SQLiteConnection(String.Format("Data Source={0};Version=3;Synchronous=Full;Journal Mode=Persist;Page Size=2048", path)))
+            using (SQLiteConnection c = new SQLiteConnection(String.Format(DatabaseConstants.CONNECTION_STRING_FORMAT, path)))
             {
                 c.Open();
                 // The connection is initialized before the create script runs, so any connection

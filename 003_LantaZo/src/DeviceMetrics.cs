@@ -186,7 +186,7 @@ namespace LantaZo
             try
             {
                 // Files with more than 8 retries count as errors, whatever their sync state.
-                var errorList = from f in deviceContext.file where f.retry_count > 8 select f;
+                var errorList = from f in deviceContext.file where f.retry_count > DeviceConstants.MAX_FILE_SYNCHRONIZATION_RETRY_COUNT select f;
                 queueSize.error_size = (ulong)errorList.Sum(f => f.size);
                 queueSize.error_count = (ulong)errorList.Count();
             }

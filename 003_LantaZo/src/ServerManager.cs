@@ -280,7 +280,7 @@ namespace LantaZo
                         Win32.Kernel32.MMFileInfo lastWriteTimeUtcInfo = Win32.Kernel32.ConvenienceMethods.GetFileInfo(file.AbsolutePath);
                         // Files under 5120 bytes go in a single writeFile call; larger ones are
                         // streamed through a transaction in 1 MiB chunks.
-                        if (lastWriteTimeUtcInfo.Length < 5120)
+                        if (lastWriteTimeUtcInfo.Length < DeviceConstants.TRANSACTION_MIN_FILE_LENGTH)
                         {
                             using (LantaZo.io.ioServiceClient client = LantaZo.io.ioServiceClient.CreateHttps())
                             {
@@ -355,7 +355,7 @@ namespace LantaZo
                         ClientEntities.WriteLogEntry(EventLogLevel.TRACE, "Opening local file stream from '" + localPath + "'");
                         using (FileStream localStream = Win32.Kernel32.ConvenienceMethods.File_OpenRead(localPath))
                         {
-                            string result = client.writeTransactionFromStream(file.DeviceUUID, transactionUUID, localStream, 1048576, ref CancellationPending, CancellationPendingEvent);
+                            string result = client.writeTransactionFromStream(file.DeviceUUID, transactionUUID, localStream, DeviceConstants.MAX_TRANSFER_BYTES, ref CancellationPending, CancellationPendingEvent);
                             if (result != null)
                             {
                                 b = true;

@@ -415,7 +415,7 @@ namespace LantaZo
 									addToArchive = false;
 								}
 								// server has a 3GiB (3*1024*1024*1024) file size limit
-								if (addToArchive && fileInfo.Length > 3221225472)
+								if (addToArchive && fileInfo.Length > DeviceConstants.MAX_FILE_LENGTH)
 								{
 									ClientEntities.WriteLogEntry(EventLogLevel.DEBUG, "The file size of '" + fileInfo.Length + "' exceeds the server limitation for maximum file size.");
 									addToArchive = false;
@@ -426,7 +426,7 @@ namespace LantaZo
 								{
 									foreach (var filenameComponent in deviceFile.AbsolutePath.Split(new char[] { Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar }))
 									{
-										if (Encoding.UTF8.GetByteCount(filenameComponent) > 255)
+										if (Encoding.UTF8.GetByteCount(filenameComponent) > DeviceConstants.MAX_FILE_PATH_COMPONENT_BYTES)
 										{
 											addToArchive = false;
 										}

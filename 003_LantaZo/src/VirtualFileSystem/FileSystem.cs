@@ -557,8 +557,8 @@ namespace LantaZo.VirtualFileSystem
                     // Remote contents are held in 1 MiB blocks. For example, Position 1,572,864
                     // gives block 1 at offset 524,288, and the copy is cut at the end of that
                     // block before the loop moves on to the next one.
-                    int bufferBlock = (int)(readPosition / (1024 * 1024));
-                    int blockOffset = (int)(readPosition % (1024 * 1024));
+                    int bufferBlock = (int)(readPosition / FileSystemObject.MEGABYTE);
+                    int blockOffset = (int)(readPosition % FileSystemObject.MEGABYTE);
                     var mmBuffer = mmFile.GetBuffer(bufferBlock, blockOffset);
                     int blockRemaining = mmBuffer.Length - blockOffset;
                     int bufferRemaining = BytesToRead - bytesCopied;
