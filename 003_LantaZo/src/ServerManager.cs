@@ -71,12 +71,10 @@ namespace LantaZo
         internal static CustomBinding CreateGzipHttpBinding(TimeSpan SendTimeout)
         {
             ClientEntities.WriteLogEntry(EventLogLevel.TRACE, "");
-            CustomBinding b = ServerManager.CreateGzipBinding(new HttpTransportBindingElement()
+            return ServerManager.CreateGzipBinding(new HttpTransportBindingElement()
             {
                 MaxReceivedMessageSize = 67108864
             }, "GzipHttpBinding", SendTimeout);
-
-            return b;
         }
 
         internal static CustomBinding CreateGzipHttpsBinding(bool requireClientCertificate, TimeSpan SendTimeout)
@@ -85,13 +83,11 @@ namespace LantaZo
             // Must run before the first HTTPS channel opens so the certificate check is already in
             // force for it.
             SetServerCertificateValidationCallback();
-            CustomBinding b = ServerManager.CreateGzipBinding(new HttpsTransportBindingElement()
+            return ServerManager.CreateGzipBinding(new HttpsTransportBindingElement()
             {
                 RequireClientCertificate = requireClientCertificate,
                 MaxReceivedMessageSize = 67108864
             }, "GzipHttpsBinding", SendTimeout);
-            
-            return b;
         }
 
         /// <summary>

@@ -40,15 +40,13 @@ CREATE TABLE [filemap] (
             // The configured connection string must hold a {0} placeholder for the file path,
             // otherwise the path is silently ignored.
             string conn = string.Format(ConfigurationSettings.AppSettings["ShuttleDriveConnectionString"], path);
-            var context = new ShuttleModelContainer(conn);
-            return context;
+            return new ShuttleModelContainer(conn);
         }
 
         public static ShuttleModelContainer ConnectToModel(string path)
         {
             string conn = string.Format(ConfigurationSettings.AppSettings["ShuttleDriveConnectionString"], path);
-            var context = new ShuttleModelContainer(conn);
-            return context;
+            return new ShuttleModelContainer(conn);
         }
 
         public ShuttleModelContainer()

@@ -54,7 +54,7 @@ namespace LantaZo
 
             // Example: LBA 2048 with 512-byte sectors gives a signature at byte 1048576 and data
             // starting at 1049088.
-            _SignatureOffset = (long)iRESULT * (long)this.DeviceStream.SectorSize;
+            _SignatureOffset = (long)iRESULT * this.DeviceStream.SectorSize;
             _DataOffset = SignatureOffset + this.DeviceStream.SectorSize;
 
             ClientEntities.WriteLogEntry(EventLogLevel.TRACE, "The SignatureOffset is '" + _SignatureOffset + "'");

@@ -214,8 +214,7 @@ namespace LantaZo.VirtualFileSystem
                 InitializeDeviceList();
             // Device names are compared with colons removed, so a stored name of "C:" matches "C".
             // Returns null when no device matches.
-            var device = DeviceInfo.FirstOrDefault(d => d.deviceName.Replace(":", "") == deviceName);
-            return device;
+            return DeviceInfo.FirstOrDefault(d => d.deviceName.Replace(":", "") == deviceName);
         }
 
         private void FS_CanFileBeDeleted(CallbackFileSystem sender, CbFsFileInfo fileInfo, ref bool canBeDeleted)
@@ -280,7 +279,7 @@ namespace LantaZo.VirtualFileSystem
             var childFile = FileSystemObjectFactory.CreateFileSystemObject(mmParentFile.DeviceInfo, fileInfo, fileName);
             var parent = FileSystemCache.GetParent(fileName);
             if (parent != null)
-                (parent).AddChild(childFile);
+                parent.AddChild(childFile);
 
             // This handle context is what later callbacks receive. It is released in FS_CloseFile.
             fileHandleContext = childFile.ToIntPtr();
@@ -360,7 +359,7 @@ namespace LantaZo.VirtualFileSystem
             FileSystemCache.Remove(mmFile.LocalPath);
             var parent = FileSystemCache.GetParent(mmFile.LocalPath);
             if (parent != null)
-                (parent).RemoveChild(mmFile);
+                parent.RemoveChild(mmFile);
 
         }
 
@@ -405,13 +404,13 @@ namespace LantaZo.VirtualFileSystem
                     // size.
                     if (fileInfo.fileType == fileType.Folder)
                     {
-                        EndOfFile = (long)0;
+                        EndOfFile = 0;
                         AllocationSize = 0;
                     }
                     else
                     {
-                        EndOfFile = (long)fileInfo.fileSize;
-                        AllocationSize = (long)fileInfo.fileSize;
+                        EndOfFile = fileInfo.fileSize;
+                        AllocationSize = fileInfo.fileSize;
                     }
 
                     fileAttributes = file.GetAttributes();
@@ -458,13 +457,13 @@ namespace LantaZo.VirtualFileSystem
                 LastWriteTime = fileInfo.fileModifyTime;
                 if (fileInfo.fileType == fileType.Folder)
                 {
-                    EndOfFile = (long)0;
+                    EndOfFile = 0;
                     AllocationSize = 0;
                 }
                 else
                 {
-                    EndOfFile = (long)fileInfo.fileSize;
-                    AllocationSize = (long)fileInfo.fileSize;
+                    EndOfFile = fileInfo.fileSize;
+                    AllocationSize = fileInfo.fileSize;
                 }
                 fileAttributes = mmFile.GetAttributes();
                 LongFileName = fileName;
@@ -516,8 +515,8 @@ namespace LantaZo.VirtualFileSystem
 
             // CBFS expects sizes in allocation units, so the byte counts are divided by the sector
             // size.
-            TotalAllocationUnits = 7516192768L / (long)FileSystem._CallbackFileSystem.SectorSize;
-            AvailableAllocationUnits = 3221225472L / (long)FileSystem._CallbackFileSystem.SectorSize;
+            TotalAllocationUnits = 7516192768L / FileSystem._CallbackFileSystem.SectorSize;
+            AvailableAllocationUnits = 3221225472L / FileSystem._CallbackFileSystem.SectorSize;
         }
 
         private void FS_IsDirectoryEmpty(CallbackFileSystem Sender, string FileName, ref bool IsEmpty)
@@ -650,15 +649,14 @@ namespace LantaZo.VirtualFileSystem
                 }
                 ioClient.moveFile(mmFile.DeviceInfo.deviceId, mmFile.DeviceRelativePath, destinationPath);
 
-                fileInfoType childFileInfo = null;
-                childFileInfo = ioClient.getFileInfo(mmFile.DeviceInfo.deviceId, destinationPath);
+                fileInfoType childFileInfo = ioClient.getFileInfo(mmFile.DeviceInfo.deviceId, destinationPath);
 
                 // The cache is updated only after the server move and the info lookup succeed. The
                 // old entry is dropped and the new object is attached to the destination folder.
                 FileSystemCache.Remove(mmFile.LocalPath);
                 var parent = FileSystemCache.GetParent(mmFile.LocalPath);
                 if (parent != null)
-                    (parent).RemoveChild(mmFile);
+                    parent.RemoveChild(mmFile);
 
                 FileSystemCache.Remove(NewFileName);
                 var newChild = FileSystemObjectFactory.CreateFileSystemObject(mmFile.DeviceInfo, childFileInfo, NewFileName);

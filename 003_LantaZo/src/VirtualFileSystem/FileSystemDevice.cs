@@ -29,9 +29,8 @@ namespace LantaZo.VirtualFileSystem
             ClientEntities.WriteLogEntry(EventLogLevel.TRACE, LocalPath);
             // The SystemFile bit alongside Directory is what makes the shell read the folder's
             // desktop.ini.
-            uint result = (uint)CallbackFS.FileAttributeEnumeratorType.Directory |
+            return (uint)CallbackFS.FileAttributeEnumeratorType.Directory |
                 (uint)CallbackFS.FileAttributeEnumeratorType.SystemFile;
-            return result;
         }
 
         public override io.fileInfoType GetFileInfo()

@@ -48,8 +48,7 @@ namespace LantaZo.VirtualFileSystem
                 fileInfoType fileInfo = GetFileInfo();
 
                 // Rounds up, so a 2.1 MB file has 3 blocks and an empty file has 0.
-                int totalBuffers = (int)Math.Ceiling(fileInfo.fileSize / new decimal(MEGABYTE));
-                return totalBuffers;
+                return (int)Math.Ceiling(fileInfo.fileSize / new decimal(MEGABYTE));
             }
         }
 
@@ -119,7 +118,7 @@ namespace LantaZo.VirtualFileSystem
                         int tmpBufferIndex = mbIndex + i + 1;
                         // Thresholds are 0.10, 1/3 and 2/3: one block ahead is fetched after 10%
                         // of the current block is read, two after a third, three after two thirds.
-                        decimal threshold = i == 0 ? PRE_BUFFER_THRESHOLD : (decimal)i / (decimal)PRE_BUFFER_COUNT;
+                        decimal threshold = i == 0 ? PRE_BUFFER_THRESHOLD : (decimal)i / PRE_BUFFER_COUNT;
                         if (fileOffset >= threshold && tmpBufferIndex < BufferCount && !Buffers.ContainsKey(tmpBufferIndex))
                             Buffers[tmpBufferIndex] = new FileBuffer(DeviceInfo.deviceId, DeviceRelativePath, tmpBufferIndex * MEGABYTE, MEGABYTE);
                     }

@@ -43,7 +43,7 @@ namespace LantaZo.VirtualFileSystem
                 fileName = @"\",
                 fileModifyTime = DateTime.UtcNow,
                 fileType = fileType.Folder,
-                fileSize = (long)0
+                fileSize = 0
             };
         }
     }
