@@ -62,13 +62,13 @@ namespace LantaZo
                 {
                     var remoteDeviceList = client.getDeviceList("");
                     // Online devices are skipped; only devices with a local model are measured.
-                    foreach (var db in remoteDeviceList.Where(d => d.deviceType != deviceType.ONLINE).ToList())
+                    foreach (var remoteDevice in remoteDeviceList.Where(d => d.deviceType != deviceType.ONLINE).ToList())
                     {
                         try
                         {
                             // A failure on one device is logged and skipped, so the returned list
                             // can be shorter than the device list.
-                            devices.Add(CurrentMetrics(db.deviceId));
+                            devices.Add(CurrentMetrics(remoteDevice.deviceId));
                         }
                         catch (CommunicationException ex)
                         {
@@ -121,20 +121,20 @@ namespace LantaZo
 
         public static DeviceMetrics CurrentMetrics(DeviceEntities deviceContext)
         {
-            var queueSize = new DeviceMetrics();
+            var metrics = new DeviceMetrics();
 
             // First throws when the device table is empty, and nothing in this method catches it.
-            queueSize.device_id = deviceContext.device.First().device_id;
+            metrics.device_id = deviceContext.device.First().device_id;
             try
             {
                 // A device with no reported length throws KeyNotFoundException, which is
                 // swallowed, leaving zero.
-                queueSize.queue_size = FileQueueLength.Device[queueSize.device_id];
+                metrics.queue_size = FileQueueLength.Device[metrics.device_id];
             }
             catch { }
 
             // eventjournal_count is not wrapped, so a failure here propagates to the caller.
-            queueSize.eventjournal_count = (ulong)deviceContext.eventjournal.Count();
+            metrics.eventjournal_count = (ulong)deviceContext.eventjournal.Count();
 
             try
             {
@@ -142,16 +142,16 @@ namespace LantaZo
                 // every file counted as pending.
                 var backupList = from f in deviceContext.file where f.is_folder == false && f.synchronized != null && f.shuttle_drive_id == null select f;
                 // If Sum throws, both size and count for this group stay zero.
-                queueSize.backup_size = (ulong)backupList.Sum(f => f.size);
-                queueSize.backup_count = (ulong)backupList.Count();
+                metrics.backup_size = (ulong)backupList.Sum(f => f.size);
+                metrics.backup_count = (ulong)backupList.Count();
             }
             catch { }
 
             try
             {
                 var pendingList = from f in deviceContext.file where f.is_folder == false && (f.synchronized == null || f.shuttle_drive_id != null) select f;
-                queueSize.pending_size = (ulong)pendingList.Sum(f => f.size);
-                queueSize.pending_count = (ulong)pendingList.Count();
+                metrics.pending_size = (ulong)pendingList.Sum(f => f.size);
+                metrics.pending_count = (ulong)pendingList.Count();
             }
             catch { }
 
@@ -169,17 +169,17 @@ namespace LantaZo
                 foreach (var file in allFiles.Where(f=>f.is_folder).ToList())
                     EnumerateChildren(file, allFiles);
 
-                queueSize.deletion_size = (ulong)allFiles.Sum(f => f.size);
-                queueSize.deletion_count = (ulong)allFiles.Count();
+                metrics.deletion_size = (ulong)allFiles.Sum(f => f.size);
+                metrics.deletion_count = (ulong)allFiles.Count();
             }
             catch { }
 
             try
             {
                 // Shuttle drive files are also counted in pending, so the two totals overlap.
-                var unsynchronizedList = from f in deviceContext.file where f.shuttle_drive_id != null select f;
-                queueSize.sd_size = (ulong)unsynchronizedList.Sum(f => f.size);
-                queueSize.sd_count = (ulong)unsynchronizedList.Count();
+                var shuttleDriveList = from f in deviceContext.file where f.shuttle_drive_id != null select f;
+                metrics.sd_size = (ulong)shuttleDriveList.Sum(f => f.size);
+                metrics.sd_count = (ulong)shuttleDriveList.Count();
             }
             catch { }
 
@@ -187,41 +187,41 @@ namespace LantaZo
             {
                 // Files with more than 8 retries count as errors, whatever their sync state.
                 var errorList = from f in deviceContext.file where f.retry_count > DeviceConstants.MAX_FILE_SYNCHRONIZATION_RETRY_COUNT select f;
-                queueSize.error_size = (ulong)errorList.Sum(f => f.size);
-                queueSize.error_count = (ulong)errorList.Count();
+                metrics.error_size = (ulong)errorList.Sum(f => f.size);
+                metrics.error_count = (ulong)errorList.Count();
             }
             catch { }
 
             // Any folder not yet scanned gives zero, meaning no completed scan.
             if (deviceContext.file.Count(f => f.is_folder && f.scanned == null) > 0)
-                queueSize.scan_time = 0;
+                metrics.scan_time = 0;
             else
             {
                 DateTime? scanned = deviceContext.file.Where(f => f.is_folder).Min(f => f.scanned);
                 // Seconds since 1970-01-01 of the oldest folder scan; with no folders the result
                 // is 0. For 1970-01-02 it is 86400.
-                queueSize.scan_time = (int)(scanned.GetValueOrDefault(new DateTime(1970, 1, 1)) - new DateTime(1970, 1, 1)).TotalSeconds;
+                metrics.scan_time = (int)(scanned.GetValueOrDefault(new DateTime(1970, 1, 1)) - new DateTime(1970, 1, 1)).TotalSeconds;
             }
 
             if (deviceContext.file.Count(f => f.is_folder && f.synchronized == null) > 0)
-                queueSize.reconcile_time = 0;
+                metrics.reconcile_time = 0;
             else
             {
                 DateTime? synchronized = deviceContext.file.Where(f => f.is_folder).Min(f => f.synchronized);
                 // Like scan_time, but for the oldest folder synchronization.
-                queueSize.reconcile_time = (int)(synchronized.GetValueOrDefault(new DateTime(1970, 1, 1)) - new DateTime(1970, 1, 1)).TotalSeconds;
+                metrics.reconcile_time = (int)(synchronized.GetValueOrDefault(new DateTime(1970, 1, 1)) - new DateTime(1970, 1, 1)).TotalSeconds;
             }
 
             var mountPoint = deviceContext.device.First().mount_point;
             var driveInfo = new DriveInfo(mountPoint);
             // DriveInfo throws for an invalid or missing mount point, and this is not caught here.
-            queueSize.capacity = (ulong)driveInfo.TotalSize;
+            metrics.capacity = (ulong)driveInfo.TotalSize;
             // Free space is as seen by the current user, so quotas raise the used figure.
-            queueSize.used = (ulong)(driveInfo.TotalSize - driveInfo.AvailableFreeSpace);
-            queueSize.name = driveInfo.VolumeLabel;
-            queueSize.mount_point = mountPoint;
+            metrics.used = (ulong)(driveInfo.TotalSize - driveInfo.AvailableFreeSpace);
+            metrics.name = driveInfo.VolumeLabel;
+            metrics.mount_point = mountPoint;
 
-            return queueSize;
+            return metrics;
         }
 
         /// <summary>

@@ -120,7 +120,7 @@ namespace LantaZo
         {
             ClientEntities.WriteLogEntry(EventLogLevel.TRACE, "");
 
-            bool b = false;
+            bool success = false;
 
             try
             {
@@ -128,7 +128,7 @@ namespace LantaZo
                 {
                     LantaZo.io.filePathListType deleteFiles = new LantaZo.io.filePathListType();
                     deleteFiles.filePath = new string[] { deleteEvent.path };
-                    b = client.deleteFile(file.DeviceUUID, deleteFiles);
+                    success = client.deleteFile(file.DeviceUUID, deleteFiles);
                 }
             }
             catch (FaultException<LantaZo.io.ioFaultType> fe)
@@ -138,14 +138,14 @@ namespace LantaZo
                     // A file that no longer exists on the server is the wanted end state, not an
                     // error.
                     case LantaZo.io.ioFaultType.FileNotFound:
-                        b = true;
+                        success = true;
                         break;
                     default:
                         throw;
                 }
             }
 
-            return b;
+            return success;
         }
 
         /// <summary>
@@ -156,14 +156,14 @@ namespace LantaZo
         {
             ClientEntities.WriteLogEntry(EventLogLevel.TRACE, "");
             
-            bool b = false;
+            bool success = false;
 
 
             try
             {
                 using (LantaZo.io.ioServiceClient client = LantaZo.io.ioServiceClient.CreateHttps())
                 {
-                    b = client.moveFile(newFile.DeviceUUID, moveEvent.original_path, moveEvent.path);
+                    success = client.moveFile(newFile.DeviceUUID, moveEvent.original_path, moveEvent.path);
                 }
             }
             catch (FaultException<LantaZo.io.ioFaultType> fe)
@@ -202,7 +202,7 @@ namespace LantaZo
                 }
             }
 
-            return b;
+            return success;
         }
 
         /// <summary>
@@ -214,7 +214,7 @@ namespace LantaZo
         {
             ClientEntities.WriteLogEntry(EventLogLevel.TRACE, "");
 
-            bool b = false;
+            bool success = false;
 
             string RsyncSignatureFilename = null;
             // eTag is filled in by readRsyncHash_REST and passed on to the write, which presumably
@@ -222,13 +222,13 @@ namespace LantaZo
             string eTag = "";
             try
             {
-                Win32.Kernel32.MMFileInfo lastWriteTimeUtcInfo = Win32.Kernel32.ConvenienceMethods.GetFileInfo(file.AbsolutePath);
+                Win32.Kernel32.MMFileInfo fileInfo = Win32.Kernel32.ConvenienceMethods.GetFileInfo(file.AbsolutePath);
 
                 using (LantaZo.io.ioServiceClient client = LantaZo.io.ioServiceClient.CreateHttps())
                 {
                     // Sending length and modify time with the request lets the server compare the
                     // local file with its stored copy.
-                    RsyncSignatureFilename = client.readRsyncHash_REST(file.DeviceUUID, currentEvent.path, lastWriteTimeUtcInfo.Length, lastWriteTimeUtcInfo.ModifyTime, ref eTag);
+                    RsyncSignatureFilename = client.readRsyncHash_REST(file.DeviceUUID, currentEvent.path, fileInfo.Length, fileInfo.ModifyTime, ref eTag);
                 }
 
                 string RsyncDeltaFilename = null;
@@ -241,7 +241,7 @@ namespace LantaZo
                     ClientEntities.WriteLogEntry(EventLogLevel.TRACE, "The delta file location is '" + RsyncDeltaFilename + "'");
                     RsyncWrapper.CreateDelta(RsyncSignatureFilename, file.AbsolutePath, RsyncDeltaFilename);
 
-                    b = PerformWriteTransaction(file, RsyncDeltaFilename, currentEvent.path, lastWriteTimeUtcInfo.ModifyTime.ToUniversalTime(), LantaZo.io.transactionType.RSYNC, ref CancellationPending, CancellationPendingEvent, eTag);
+                    success = PerformWriteTransaction(file, RsyncDeltaFilename, currentEvent.path, fileInfo.ModifyTime.ToUniversalTime(), LantaZo.io.transactionType.RSYNC, ref CancellationPending, CancellationPendingEvent, eTag);
                 }
                 catch (FaultException<LantaZo.io.ioFaultType>)
                 {
@@ -273,20 +273,20 @@ namespace LantaZo
                         #region readRsyncHash response
                         // The file is stat'ed again because the variable from the try block is out
                         // of scope here and the file may have changed in the meantime.
-                        Win32.Kernel32.MMFileInfo lastWriteTimeUtcInfo = Win32.Kernel32.ConvenienceMethods.GetFileInfo(file.AbsolutePath);
+                        Win32.Kernel32.MMFileInfo fileInfo = Win32.Kernel32.ConvenienceMethods.GetFileInfo(file.AbsolutePath);
                         // Files under 5120 bytes go in a single writeFile call; larger ones are
                         // streamed through a transaction in 1 MiB chunks.
-                        if (lastWriteTimeUtcInfo.Length < DeviceConstants.TRANSACTION_MIN_FILE_LENGTH)
+                        if (fileInfo.Length < DeviceConstants.TRANSACTION_MIN_FILE_LENGTH)
                         {
                             using (LantaZo.io.ioServiceClient client = LantaZo.io.ioServiceClient.CreateHttps())
                             {
-                                client.writeFile(file.DeviceUUID, currentEvent.path, lastWriteTimeUtcInfo.ModifyTime.ToUniversalTime(), Win32.Kernel32.ConvenienceMethods.File_ReadAllBytes(file.AbsolutePath), ref eTag);
-                                b = true;
+                                client.writeFile(file.DeviceUUID, currentEvent.path, fileInfo.ModifyTime.ToUniversalTime(), Win32.Kernel32.ConvenienceMethods.File_ReadAllBytes(file.AbsolutePath), ref eTag);
+                                success = true;
                             }
                         }
                         else
                         {
-                            b = PerformWriteTransaction(file, file.AbsolutePath, currentEvent.path, lastWriteTimeUtcInfo.ModifyTime.ToUniversalTime(), LantaZo.io.transactionType.FILE, ref CancellationPending, CancellationPendingEvent, eTag);
+                            success = PerformWriteTransaction(file, file.AbsolutePath, currentEvent.path, fileInfo.ModifyTime.ToUniversalTime(), LantaZo.io.transactionType.FILE, ref CancellationPending, CancellationPendingEvent, eTag);
                         }
                         #endregion
                         break;
@@ -323,7 +323,7 @@ namespace LantaZo
                 catch { }
             }
 
-            return b;
+            return success;
         }
 
         /// <summary>
@@ -335,7 +335,7 @@ namespace LantaZo
             ClientEntities.WriteLogEntry(EventLogLevel.TRACE, "The file is '" + file.AbsolutePath + "'");
             ClientEntities.WriteLogEntry(EventLogLevel.TRACE, "The transaction type is '" + transType + "'");
             
-            bool b = false;
+            bool success = false;
 
             ClientEntities.WriteLogEntry(EventLogLevel.DEBUG, "Contacting IO server to create new transaction.");
             using (LantaZo.io.ioServiceClient client = LantaZo.io.ioServiceClient.CreateHttps())
@@ -354,14 +354,14 @@ namespace LantaZo
                             string result = client.writeTransactionFromStream(file.DeviceUUID, transactionUUID, localStream, DeviceConstants.MAX_TRANSFER_BYTES, ref CancellationPending, CancellationPendingEvent);
                             if (result != null)
                             {
-                                b = true;
+                                success = true;
                             }
                         }
                     }
                 }
             }
 
-            return b;
+            return success;
         }
     }
 }

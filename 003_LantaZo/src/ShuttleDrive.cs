@@ -366,8 +366,7 @@ namespace LantaZo
 			TarOutputStream tarStream = null;
 			CryptoStream cryptoStream = null;
 
-			// Holds the archive's byte length, not a count.
-			long archiveCount = -1;
+			long archiveLength = -1;
 			byte[] buffer = new byte[BlockSize];
 
 			String filemapTempl = "{0}{1}.filemap";
@@ -524,11 +523,11 @@ namespace LantaZo
 			}
 
 			// For TarAES this length includes the 16-byte clear IV and the padding.
-			archiveCount = DeviceStream.Position - offset;
+			archiveLength = DeviceStream.Position - offset;
 			DeviceStream.Flush();
 			DeviceStream.Close();
 
-			return archiveCount;
+			return archiveLength;
 		}
 
 		/// <summary>

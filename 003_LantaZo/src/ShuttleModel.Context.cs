@@ -20,8 +20,8 @@ namespace LantaZo
 
         public static ShuttleModelContainer CreateNewModel(string path)
         {
-            SQLiteConnection testConn = new SQLiteConnection(string.Format("Data Source={0};Version=3;Synchronous=Full;Page Size=2048", path));
-            testConn.Open();
+            SQLiteConnection connection = new SQLiteConnection(string.Format("Data Source={0};Version=3;Synchronous=Full;Page Size=2048", path));
+            connection.Open();
             // The table is created unconditionally, so calling this on a file that already has
             // filemap makes ExecuteNonQuery throw; use ConnectToModel for existing files.
             var sql = @"
@@ -33,9 +33,9 @@ CREATE TABLE [filemap] (
     [md5] text NOT NULL,
     [date] datetime NOT NULL
 );";
-            SQLiteCommand command = new SQLiteCommand(sql, testConn);
+            SQLiteCommand command = new SQLiteCommand(sql, connection);
             command.ExecuteNonQuery();
-            testConn.Close();
+            connection.Close();
 
             // The configured connection string must hold a {0} placeholder for the file path,
             // otherwise the path is silently ignored.

@@ -39,22 +39,22 @@ namespace LantaZo
             // 8), which locates the signature sector even if the signature's own sector is
             // damaged.
             byte[] bytes = this.ReadData_Raw(454L, 4);
-            int iRESULT = 0;
+            int startingLba = 0;
 
             // The MBR stores the LBA little-endian, so on a big-endian host the bytes are reversed
             // before conversion.
             if (!BitConverter.IsLittleEndian)
             {
-                iRESULT = BitConverter.ToInt32(new byte[] { bytes[3], bytes[2], bytes[1], bytes[0] }, 0);
+                startingLba = BitConverter.ToInt32(new byte[] { bytes[3], bytes[2], bytes[1], bytes[0] }, 0);
             }
             else
             {
-                iRESULT = BitConverter.ToInt32(bytes, 0);
+                startingLba = BitConverter.ToInt32(bytes, 0);
             }
 
             // Example: LBA 2048 with 512-byte sectors gives a signature at byte 1048576 and data
             // starting at 1049088.
-            _SignatureOffset = (long)iRESULT * this.DeviceStream.SectorSize;
+            _SignatureOffset = (long)startingLba * this.DeviceStream.SectorSize;
             _DataOffset = SignatureOffset + this.DeviceStream.SectorSize;
 
             ClientEntities.WriteLogEntry(EventLogLevel.TRACE, "The SignatureOffset is '" + _SignatureOffset + "'");

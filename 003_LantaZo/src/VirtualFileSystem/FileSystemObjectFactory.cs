@@ -16,30 +16,30 @@ namespace LantaZo.VirtualFileSystem
         {
             ClientEntities.WriteLogEntry(EventLogLevel.TRACE, "localPath is '" + localPath + "'", null);
 
-            FileSystemObject @file = FileSystemCache.Get(localPath);
-            if (@file == null)
+            FileSystemObject file = FileSystemCache.Get(localPath);
+            if (file == null)
             {
                 if (deviceInfo == null)
                 {
-                    @file = new FileSystemRoot();
+                    file = new FileSystemRoot();
                 }
                 else if (fileInfo == null)
                 {
-                    @file = new FileSystemDevice(deviceInfo);
+                    file = new FileSystemDevice(deviceInfo);
                 }
                 else if (fileInfo.fileType == fileType.Folder)
                 {
-                    @file = new FileSystemFolder(deviceInfo, fileInfo, localPath);
+                    file = new FileSystemFolder(deviceInfo, fileInfo, localPath);
                 }
                 else
                 {
-                    @file = new FileSystemFile(deviceInfo, fileInfo, localPath);
+                    file = new FileSystemFile(deviceInfo, fileInfo, localPath);
                 }                
 
-                @file = FileSystemCache.Add(@file);
+                file = FileSystemCache.Add(file);
             }
 
-            return @file;
+            return file;
         }
 
         public static FileSystemObject CreateFileSystemObject(string localPath)
