@@ -366,8 +366,7 @@ namespace LantaZo
 			TarOutputStream tarStream = null;
 			CryptoStream cryptoStream = null;
 
-			// Holds the archive's byte length, not a count.
-			long archiveCount = -1;
+			long archiveLength = -1;
 			byte[] buffer = new byte[BlockSize];
 
 			String filemapTempl = "{0}{1}.filemap";
@@ -415,7 +414,7 @@ namespace LantaZo
 									addToArchive = false;
 								}
 								// server has a 3GiB (3*1024*1024*1024) file size limit
-								if (addToArchive && fileInfo.Length > 3221225472)
+								if (addToArchive && fileInfo.Length > DeviceConstants.MAX_FILE_LENGTH)
 								{
 									ClientEntities.WriteLogEntry(EventLogLevel.DEBUG, "The file size of '" + fileInfo.Length + "' exceeds the server limitation for maximum file size.");
 									addToArchive = false;
@@ -426,7 +425,7 @@ namespace LantaZo
 								{
 									foreach (var filenameComponent in deviceFile.AbsolutePath.Split(new char[] { Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar }))
 									{
-										if (Encoding.UTF8.GetByteCount(filenameComponent) > 255)
+										if (Encoding.UTF8.GetByteCount(filenameComponent) > DeviceConstants.MAX_FILE_PATH_COMPONENT_BYTES)
 										{
 											addToArchive = false;
 										}
@@ -524,11 +523,11 @@ namespace LantaZo
 			}
 
 			// For TarAES this length includes the 16-byte clear IV and the padding.
-			archiveCount = DeviceStream.Position - offset;
+			archiveLength = DeviceStream.Position - offset;
 			DeviceStream.Flush();
 			DeviceStream.Close();
 
-			return archiveCount;
+			return archiveLength;
 		}
 
 		/// <summary>
