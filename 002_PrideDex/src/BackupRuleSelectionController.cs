@@ -163,10 +163,10 @@ namespace PrideDex {
             ClientEntities.WriteLogEntry(EventLogLevel.Trace, "", null);
             // Rules are numbered from 100 in list order, so the front rule, the newest, gets 100
             // and the next 101.
-            int weirdOrder = 100;
+            int order = 100;
             lock (FscrList) {
                 foreach (fscr item in FscrList) {
-                    item.order = weirdOrder++;
+                    item.order = order++;
                 }
                 return FscrList.ToArray();
             }
